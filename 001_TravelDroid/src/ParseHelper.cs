@@ -1,5 +1,3 @@
-using Android;
-using Android.Widget;
 using Parse;
 using System;
 using System.Collections.Generic;
@@ -31,7 +29,7 @@ namespace Travel.Droid
 				ParseClient.Initialize(new ParseClient.Configuration
 				{
 					ApplicationId = "YOUR_PARSE_APPLICATION_ID",
-					Server = "http://backend.example:1337/parse/",
+					Server = Environment.GetEnvironmentVariable("TRAVEL_PARSE_URL") ?? "http://backend.example:1337/parse/",
 					WindowsKey = "YOUR_PARSE_CLIENT_KEY"
 				});
 				ParseInstallation currentInstallation = ParseInstallation.CurrentInstallation;

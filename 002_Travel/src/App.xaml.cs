@@ -176,7 +176,7 @@ namespace Travel
                     }
                     else
                     {
-                        var Home = new UserRegisteration();
+                        var Home = new Travel.Views.UserRegisteration();
                         NavigationPage.SetHasNavigationBar(Home, false);
                         MainPage = new NavigationPage(Home);
                     }

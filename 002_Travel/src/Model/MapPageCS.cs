@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Travel.Helpers;
 using Travel.RestClient;
+using Travel.ModelView;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 

@@ -4,7 +4,6 @@ using Plugin.Geolocator;
 using Plugin.Media;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using Plugin.Settings;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -12,9 +11,6 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Travel.Model;
-using Travel.Resx;
-using Travel.Services;
-using Travel.Utility;
 using Travel.Views;
 using Travel.Views.Services;
 using Xamarin.Essentials;
@@ -416,7 +412,7 @@ namespace Travel.ModelView
         /// </summary>
         public static async Task<JObject> GetDirectionFromGoogleAPI(string origin, string destination)
         {
-            string BASEURL = "https://maps.googleapis.com/maps/api/directions/json";
+            string BASEURL = (Environment.GetEnvironmentVariable("TRAVEL_GOOGLE_URL") ?? "https://maps.googleapis.com/") + "maps/api/directions/json";
             string URL = BASEURL + "?origin=" + origin + "&destination=" + destination + "&key=" + App.GOOGLE_MAP_API_KEY;
 
          
@@ -467,7 +463,7 @@ namespace Travel.ModelView
         {
                 try
                 {
-                string BASEURL = "https://api.geoapify.com/v1/routing";
+                string BASEURL = (Environment.GetEnvironmentVariable("TRAVEL_GEOAPIFY_URL") ?? "https://api.geoapify.com/") + "v1/routing";
                 // Waypoints are joined with '|' and inserted without escaping, so both places must
                 // already be in the form the API accepts.
                 string URL = BASEURL + "?waypoints=" + origin + "|" + destination + "&mode=drive&apiKey=" + App.geoapify_APIKey;

@@ -26,7 +26,7 @@ namespace Travel.RestClient
 
         HttpClient client;
 
-        public string url = "https://booking-portal.example/";
+        public string url = Environment.GetEnvironmentVariable("TRAVEL_BOOKING_URL") ?? "https://booking-portal.example/";
         string RestUrl = "";
         public RestClient_API()
 		{

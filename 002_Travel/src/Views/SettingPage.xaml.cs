@@ -1,6 +1,4 @@
 using Travel.Config;
-using Travel.Methods;
-using Travel.Models;
 using Travel.ModelView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

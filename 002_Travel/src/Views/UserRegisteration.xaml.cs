@@ -1,11 +1,9 @@
 using Newtonsoft.Json;
 using Plugin.Connectivity;
-using Plugin.Settings;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using Travel.ModelView;
 using Travel.RestClient;
-using Travel.RestDataBase;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Travel.Config;

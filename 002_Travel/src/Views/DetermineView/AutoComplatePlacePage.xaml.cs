@@ -1,6 +1,5 @@
 using System;
 using ObleVan.PlacesSearchBar;
-using Travel.Models;
 using Travel.ModelView;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using Travel.RestClient;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Travel.Model;
-using Travel.Resources;
 
 namespace Travel.Views.Services
 {

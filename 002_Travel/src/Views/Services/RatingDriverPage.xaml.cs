@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using Rg.Plugins.Popup.Extensions;
-using Travel.Views.DialogAnimations;
 using FFImageLoading.Work;
 using Plugin.Connectivity;
 

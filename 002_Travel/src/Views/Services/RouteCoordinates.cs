@@ -7,10 +7,7 @@ using Travel.Config;
 using Travel.Model;
 using Travel.ModelView;
 using Travel.RestClient;
-using Travel.RestData;
 using Travel.Views;
-using Travel.Views.Services.Call;
-using Travel.Views.Services.Chat;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 
