@@ -38,6 +38,8 @@ namespace Travel.Stubs.Device
             _ = HttpWatch.Instance;
             Xamarin.Forms.Device.PlatformServices = new PlatformServices(loop);
             Xamarin.Forms.Device.SetFlags(new List<string>());
+            Xamarin.Forms.Device.Info = new ScreenInfo();
+            Xamarin.Forms.Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<SystemResources>();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => dialogs.Add(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => dialogs.Add(args));

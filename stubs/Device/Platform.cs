@@ -157,7 +157,7 @@ namespace Travel.Stubs.Device
         public void OpenUriAction(Uri uri) => Stubs.DeviceState.Raise("open " + uri);
         public void QuitApplication() => loop.Stop();
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStorage();
 
         public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
         {
@@ -181,6 +181,26 @@ namespace Travel.Stubs.Device
             protected override void EnableTimer() { }
             protected override void DisableTimer() { }
         }
+    }
+
+    class ScreenInfo : DeviceInfo
+    {
+        public override Size PixelScreenSize => new Size(Phone.ScreenWidth * 2, Phone.ScreenHeight * 2);
+        public override Size ScaledScreenSize => new Size(Phone.ScreenWidth, Phone.ScreenHeight);
+        public override double ScalingFactor => 2;
+    }
+
+    /// <summary>The app's own storage: a folder in the device folder.</summary>
+    class AppStorage : IIsolatedStorageFile
+    {
+        static string Full(string path) => Path.Combine(Stubs.DeviceState.Folder, "storage", path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     public class SystemResources : ISystemResourcesProvider

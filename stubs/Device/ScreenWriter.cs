@@ -54,13 +54,19 @@ namespace Travel.Stubs.Device
                 case FileImageSource file: return "image " + file.File;
                 case UriImageSource uri: return "image " + uri.Uri;
                 case StreamImageSource stream:
-                    // A resource image: the name is what its loader was made for.
-                    var target = stream.Stream?.Target;
-                    var name = target?.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                        .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(target)).FirstOrDefault();
-                    return "image " + (name ?? "(picture)");
+                    return "image " + (ResourceName(stream.Stream?.Target, 3) ?? "(picture)");
                 default: return "image (none)";
             }
+        }
+
+        /// <summary>A resource image's name: the string its loader was made for.</summary>
+        static string ResourceName(object closure, int depth)
+        {
+            if (closure == null || depth == 0)
+                return null;
+            var fields = closure.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return fields.Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(closure)).FirstOrDefault()
+                ?? fields.Select(f => f.GetValue(closure)).OfType<Delegate>().Select(d => ResourceName(d.Target, depth - 1)).FirstOrDefault(n => n != null);
         }
 
         void View(View view, int depth)
