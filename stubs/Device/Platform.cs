@@ -4,7 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -107,32 +107,24 @@ namespace Travel.Stubs.Device
     }
 
     /// <summary>Counts the HTTP requests of this process that have not been answered yet.</summary>
-    class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    class HttpWatch : EventListener
     {
         public static readonly HttpWatch Instance = new HttpWatch();
         int inFlight;
 
-        HttpWatch()
-        {
-            DiagnosticListener.AllListeners.Subscribe(this);
-        }
-
         public bool Quiet => Volatile.Read(ref inFlight) == 0;
 
-        public void OnNext(DiagnosticListener listener)
+        protected override void OnEventSourceCreated(EventSource source)
         {
-            if (listener.Name == "HttpHandlerDiagnosticListener")
-                listener.Subscribe(this, (name, a, b) => true);
+            if (source.Name == "System.Net.Http")
+                EnableEvents(source, EventLevel.Informational);
         }
 
-        public void OnNext(KeyValuePair<string, object> e)
+        protected override void OnEventWritten(EventWrittenEventArgs e)
         {
-            if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref inFlight);
-            if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref inFlight);
+            if (e.EventName == "RequestStart") Interlocked.Increment(ref inFlight);
+            if (e.EventName == "RequestStop") Interlocked.Decrement(ref inFlight);
         }
-
-        public void OnCompleted() { }
-        public void OnError(Exception error) { }
     }
 
     class PlatformServices : IPlatformServices
