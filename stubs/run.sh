@@ -37,7 +37,7 @@ psql="psql -h 127.0.0.1 -p $pg_port -U postgres -tAc"
 cat > "$run/parse-config.json" <<JSON
 {"appId":"YOUR_PARSE_APPLICATION_ID","masterKey":"travel-master-key","dotNetKey":"YOUR_PARSE_CLIENT_KEY",
  "allowClientClassCreation":true,"databaseURI":"postgres://travel:travel@127.0.0.1:$pg_port/travel",
- "port":$parse_port,"mountPath":"/parse","host":"127.0.0.1","logLevel":"error"}
+ "port":$parse_port,"mountPath":"/parse","host":"127.0.0.1","logLevel":"error","logsFolder":"$run/parse-logs"}
 JSON
 "$here/parse/node_modules/.bin/parse-server" "$run/parse-config.json" >"$run/parse.log" 2>&1 &
 pids+=($!)

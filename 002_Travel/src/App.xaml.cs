@@ -157,13 +157,10 @@ namespace Travel
 
                     int defaultValue = Preferences.Get("test", 1);
 
-                    Preferences.Set("RegisterDate", DateTime.Now.AddMinutes(10));
                     DateTime oldDate = Preferences.Get("RegisterDate", DateTime.Now);
                     bool IsSent = Preferences.Get("Sent", false);
 
-                    // TimeSpan.Minutes is only the minutes component (-59..59), so a gap of 1 h 3
-                    // min gives 3.
-                    var diffInSeconds = Math.Abs((DateTime.Now - oldDate).Minutes);
+                    var diffInSeconds = Math.Abs((DateTime.Now - oldDate).TotalMinutes);
 
                     if (IsSent && diffInSeconds < 5)
                     {

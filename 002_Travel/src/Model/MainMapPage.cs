@@ -115,7 +115,7 @@ namespace Travel.Model
                 Margin = new Thickness(5, 0, 5, 20),
                 IsEnabled = false,
                 FontSize = 15,
-                Placeholder = App.LangID == 2? "اختر مكان البداية" : "choose your destination to calculate the fare?"
+                Placeholder = App.LangID == 2? "اختر مكان البداية" : "choose your pickup place"
             };
             if (!string.IsNullOrEmpty(App.FromPlace) && App.fromLongitude > 0 && App.fromLatitude > 0)
             {
@@ -285,14 +285,14 @@ namespace Travel.Model
                 else if (string.IsNullOrEmpty(entry.Text))
                 {
                     Device.BeginInvokeOnMainThread(() => {
-                        Xamarin.Forms.DependencyService.Get<IMessage>().LongAlert(App.LangID == 2? "من فضلك حدد الوجهة" : "");
+                        Xamarin.Forms.DependencyService.Get<IMessage>().LongAlert(App.LangID == 2? "من فضلك حدد الوجهة" : "Please choose your destination");
                     });
                     
                 }
                 else if (string.IsNullOrEmpty(FromPlace.Text))
                 {
                     Device.BeginInvokeOnMainThread(() => {
-                        Xamarin.Forms.DependencyService.Get<IMessage>().LongAlert(App.LangID == 2? "من فضلك حدد مكانك" : "");
+                        Xamarin.Forms.DependencyService.Get<IMessage>().LongAlert(App.LangID == 2? "من فضلك حدد مكانك" : "Please choose your pickup place");
                     });
                 }
             }

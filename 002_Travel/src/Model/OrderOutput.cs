@@ -23,5 +23,6 @@ namespace Travel.Model
         public string UserImage { get; set; }
         public string DriverName { get; set; }
         public string TripData { get; internal set; }
+        public string ObjectID { get; set; }
     }
 }

@@ -142,7 +142,7 @@ namespace Travel.Views
                         // LoginPage and later launches see the full twelve-digit form.
                         App.PhoneNoFromReg = "249" + Phone.Text;
                         Preferences.Set("UserName", "249" + Phone.Text);
-                        Preferences.Set("RegisterDate", Phone.Text);
+                        Preferences.Set("RegisterDate", DateTime.Now);
                         Preferences.Set("Sent", true);
 
                         await Navigation.RemovePopupPageAsync(popup);

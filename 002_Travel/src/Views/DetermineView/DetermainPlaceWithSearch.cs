@@ -315,8 +315,11 @@ namespace Travel.Views.DetermineView
                 // get it twice on confirm.
                 MessagingCenter.Send((App)Xamarin.Forms.Application.Current, "WhereYougoing");
               
-               
-                Navigation.PopAsync();
+
+                if (Navigation.ModalStack.Contains(this))
+                    Navigation.PopModalAsync();
+                else
+                    Navigation.PopAsync();
             }
             catch (System.Exception)
             {

@@ -85,8 +85,6 @@ namespace Travel.Views.Services
             if (!String.IsNullOrEmpty(App.FromPlace))
             {
                 FromPlace.Text = App.FromPlace;
-                App.fromLongitude = Convert.ToDouble(App.customPosition.Longitude);
-                App.fromLatitude = Convert.ToDouble(App.customPosition.Latitude);
             }
             else
             {

@@ -45,7 +45,7 @@ namespace Travel.Views.Services
 
                         // Overwritten on every pass, so after the loop it holds the phone of the
                         // last order in the list.
-                        App.PhoneNo = d.UserPhone;
+                        App.PhoneNo = d.DriverPhone;
 
                         // TripData is a "#"-separated string: driver, pickup name, then
                         // destination, distance and price, or an open-trip label with dashes.
@@ -87,7 +87,8 @@ namespace Travel.Views.Services
                             longg = d.determinPlace_long,
                             UserImage = d.UserImage,
                             tripDetails = trips,
-                            DriverName = d.UserName + "#" + d.UserPhone
+                            DriverName = d.DriverName + "#" + d.DriverPhone,
+                            ObjectID = d.ObjectID
                         });
                     }
 
@@ -156,6 +157,7 @@ namespace Travel.Views.Services
                     App.OrderUserImage = order.UserImage;
                     App.isDerterminePlace = order.isdeteminePlace;
                     App.DriverName = order.DriverName;
+                    App.RequestObjectID = order.ObjectID;
                     App.DriverFristPostion.Latitude = splitting[3];////Driver Postion lat
                     App.DriverFristPostion.Longitude = splitting[4];//Driver Postion Long
                     // A status that does not parse throws and is swallowed, so the tap does

@@ -34,18 +34,18 @@ namespace Travel.Views.Services
                 // XAML placeholder icon stays.
                 DriverImage.Source = new RestClient_API().url + _DriverImage;
             }
-            Cartxt.Text = new ModelView.Language(App.LangID).NameDriver + DriverCar;
+            Driver.Text = new ModelView.Language(App.LangID).NameDriver + DriverName;
 
             // LangID 1 is English; any other value gets the Arabic text with right-aligned labels.
             if (App.LangID == 1)
             {
-                Driver.Text = "Car Name : " + DriverName;
+                Cartxt.Text = "Car Name : " + DriverCar;
             }
             else
             {
                 Driver.HorizontalTextAlignment = TextAlignment.End;
                 Cartxt.HorizontalTextAlignment = TextAlignment.End;
-                Driver.Text = "اسم العربة : " + DriverName;
+                Cartxt.Text = "اسم العربة : " + DriverCar;
             }
         }
 

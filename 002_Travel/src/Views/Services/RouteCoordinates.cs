@@ -979,7 +979,7 @@ var orderData = result.FirstOrDefault(s => s.ObjectID == App.RequestObjectID);
                 {
                     //driver data 
                     var driverdata = App.DriverName.Split(new char[] { '#' });
-                    var currentCar = App.cars.d.CarsList.Find(x => x.Phone.Equals(driverdata[1]));
+                    var currentCar = App.OnlineCars.Find(x => x.Phone.Equals(driverdata[1]));
                     customMap.Pins.Add(new Pin
                     {
                         Label = App.DriverName,
@@ -1221,7 +1221,7 @@ var orderData = result.FirstOrDefault(s => s.ObjectID == App.RequestObjectID);
                         obj.OrderProcess.Reason = Action;
                         // The new status is written through App._DBmanger using only the status
                         // string. Whatever value comes back becomes App.OrderStatus.
-                        var Resp = await App._DBmanger.UpdateRequestStatusAsync(App.RequestObjectID, obj.OrderProcess.Status.ToString(), false,"");
+                        var Resp = await App._DBmanger.UpdateRequestStatusAsync(App.RequestObjectID, obj.OrderProcess.Status.ToString(), true,"");
                         OrderProcess Response = new OrderProcess();
                         Response.Status = Resp;
                         App.OrderStatus = Resp;
