@@ -83,6 +83,28 @@ namespace Travel.Tests
             http.Send(request).EnsureSuccessStatusCode();
         }
 
+        public const string Destination = "اختر وجهتك", Pickup = "اختر مكان البداية", OK = "تم";
+
+        /// <summary>Taps a place field, taps the map at a position and confirms the place found there.</summary>
+        public string ChooseOnMap(string field, double latitude, double longitude)
+        {
+            Tap(field);
+            Phone.MapTap(Phone.Find("] map "), latitude, longitude);
+            return Tap("تاكيد الموقع");
+        }
+
+        /// <summary>From the home map: a destination, a service, the nearest free car of it; returns its Requests row.</summary>
+        public JsonNode Book(string digits, string service = "تاكسي")
+        {
+            ChooseOnMap(Destination, 15.5895, 32.5532);
+            Tap("اطلب الان");
+            Tap(service);
+            Tap("تأكيد الحجز");
+            Tap("row ");
+            Answer(OK);
+            return ParseRows("Requests", "UserPhone", "249" + digits).Single();
+        }
+
         /// <summary>Registers a new phone number and logs in with its code; returns the digits typed.</summary>
         public string RegisterAndLogIn()
         {
