@@ -48,6 +48,10 @@ namespace Travel.Stubs.Device
         /// <summary>Runs work on the phone's main thread and waits until the app is still again.</summary>
         public string Run(Action work)
         {
+            // Between two taps the phone has had time to collect what the app dropped (popped pages
+            // and their weak MessagingCenter subscriptions).
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             loop.Enqueue(work);
             Settle();
             return Screen;
