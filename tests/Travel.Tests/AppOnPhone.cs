@@ -93,7 +93,7 @@ namespace Travel.Tests
             return Tap("تاكيد الموقع");
         }
 
-        /// <summary>From the home map: a destination, a service, the nearest free car of it; returns its Requests row.</summary>
+        /// <summary>From the home map: a destination, a service, the nearest free car of it; returns the new Requests row.</summary>
         public JsonNode Book(string digits, string service = "تاكسي")
         {
             ChooseOnMap(Destination, 15.5895, 32.5532);
@@ -102,7 +102,7 @@ namespace Travel.Tests
             Tap("تأكيد الحجز");
             Tap("row ");
             Answer(OK);
-            return ParseRows("Requests", "UserPhone", "249" + digits).Single();
+            return ParseRows("Requests", "UserPhone", "249" + digits).OrderBy(r => (string)r["createdAt"]).Last();
         }
 
         /// <summary>Registers a new phone number and logs in with its code; returns the digits typed.</summary>

@@ -43,10 +43,6 @@ namespace Travel.Views.Services
                         string data;
                         string information = "";
 
-                        // Overwritten on every pass, so after the loop it holds the phone of the
-                        // last order in the list.
-                        App.PhoneNo = d.DriverPhone;
-
                         // TripData is a "#"-separated string: driver, pickup name, then
                         // destination, distance and price, or an open-trip label with dashes.
                         data = d.DriverName + "#" + d.determinPlace_nameFrom + "#";
@@ -158,6 +154,7 @@ namespace Travel.Views.Services
                     App.isDerterminePlace = order.isdeteminePlace;
                     App.DriverName = order.DriverName;
                     App.RequestObjectID = order.ObjectID;
+                    App.PhoneNo = order.DriverName.Split('#')[1];
                     App.DriverFristPostion.Latitude = splitting[3];////Driver Postion lat
                     App.DriverFristPostion.Longitude = splitting[4];//Driver Postion Long
                     // A status that does not parse throws and is swallowed, so the tap does

@@ -1189,7 +1189,7 @@ var orderData = result.FirstOrDefault(s => s.ObjectID == App.RequestObjectID);
         }
 
         /// <summary>
-        /// Status 0 maps to -1, and statuses 2 to 5 map to 6. The user must confirm and then pick a
+        /// Status 0 maps to -1, and statuses 1 to 5 map to 6. The user must confirm and then pick a
         /// reason; dismissing the sheet returns null and sends nothing.
         /// </summary>
         private async void BtnR_Clicked(object sender, EventArgs e)
@@ -1205,7 +1205,7 @@ var orderData = result.FirstOrDefault(s => s.ObjectID == App.RequestObjectID);
                 {
                     obj.OrderProcess.Status = -1;
                 }
-                else if (App.OrderStatus > 1 && App.OrderStatus < 6)
+                else if (App.OrderStatus >= 1 && App.OrderStatus < 6)
                 {
                     obj.OrderProcess.Status = 6;
                 }
