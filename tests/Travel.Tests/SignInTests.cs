@@ -5,6 +5,15 @@ namespace Travel.Tests
 {
     public class SignInTests
     {
+        /// <summary>Ten minutes on: the registration time the phone stored is older than five minutes.</summary>
+        static void TenMinutesOn(string folder)
+        {
+            var preferences = Path.Combine(folder, "preferences.json");
+            var stored = JsonNode.Parse(File.ReadAllText(preferences));
+            stored["RegisterDate"] = DateTime.Now.AddMinutes(-10).ToBinary().ToString();
+            File.WriteAllText(preferences, stored.ToJsonString());
+        }
+
         [Fact]
         public void RegisteringAPhoneSendsACodeAndOpensTheCodePage()
         {
@@ -75,11 +84,7 @@ namespace Travel.Tests
             second.Type("اسم المستخدم", "Sara");
             second.Tap("Next");
             second.Dispose();
-            // Ten minutes on: the stored registration time is older than five minutes.
-            var preferences = Path.Combine(first.Folder, "preferences.json");
-            var stored = JsonNode.Parse(File.ReadAllText(preferences));
-            stored["RegisterDate"] = DateTime.Now.AddMinutes(-10).ToBinary().ToString();
-            File.WriteAllText(preferences, stored.ToJsonString());
+            TenMinutesOn(first.Folder);
             using var later = new AppOnPhone(first.Folder);
             Assert.Contains("اطلب الان", later.Screen);
         }
@@ -92,10 +97,7 @@ namespace Travel.Tests
             app.Phone.Menu();
             Assert.Contains("رقم التلفون", app.Tap("تسجيل خروج"));
             app.Dispose();
-            var preferences = Path.Combine(app.Folder, "preferences.json");
-            var stored = JsonNode.Parse(File.ReadAllText(preferences));
-            stored["RegisterDate"] = DateTime.Now.AddMinutes(-10).ToBinary().ToString();
-            File.WriteAllText(preferences, stored.ToJsonString());
+            TenMinutesOn(app.Folder);
             using var next = new AppOnPhone(app.Folder);
             Assert.Contains("رقم التلفون", next.Screen);
         }

@@ -21,7 +21,7 @@ namespace Travel.Views.RidesView
         public AutoSearchBookingResultPage(List<ListCar> cars, string totalMoney)
         {
             this.totalMoney = totalMoney;
-            Title = new Language(App.LangID).SelectService;
+            Title = new Language(App.LangID).AutoBookingTitle;
             var listView = new ListView
             {
                 ItemTemplate = new DataTemplate(App.LangID == 1 ? typeof(CustomCell) : typeof(CustomCellAR)),
