@@ -74,7 +74,7 @@ namespace Travel.Stubs.Device
             {
                 if (!loop.Idle || !HttpWatch.Instance.Quiet)
                     quietSince = DateTime.UtcNow;
-                else if (DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(60))
+                else if (DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(100))
                     break;
                 Thread.Sleep(5);
             }
