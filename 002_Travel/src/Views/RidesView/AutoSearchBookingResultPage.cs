@@ -54,31 +54,6 @@ namespace Travel.Views.RidesView
                     return;
                 }
                 ordering = true;
-                var order = new OrderCar
-                {
-                    orderCar = new OrderCarData
-                    {
-                        UserID = App.UserId,
-                        DriverID = car.Id,
-                        TripTotalPrice = totalMoney,
-                        isdeterminPlace = "1",
-                        determinPlace_lat = App.ToLat.ToString(),
-                        determinPlace_long = App.ToLong.ToString(),
-                        determinPlace_name = App.ToPlace,
-                        determinPlace_lat_From = App.fromLatitude.ToString(),
-                        determinPlace_long_From = App.fromLongitude.ToString(),
-                        determinPlace_name_From = App.FromPlace,
-                        distance = App.distance.ToString()
-                    }
-                };
-                int orderId = await new RestClient_API().OrderCar(order);
-                if (orderId <= 0)
-                {
-                    ordering = false;
-                    string message = orderId == -3 ? language.RequestSent3 : orderId == -4 ? language.RequestSent4 : language.RequestSent2;
-                    await DisplayAlert(language.Confirmation, message, language.OK);
-                    return;
-                }
                 var driver = App.OnlineCars.Find(x => x.UserID == car.Id);
                 var request = new GetOrderOUTData
                 {
@@ -102,9 +77,34 @@ namespace Travel.Views.RidesView
                     KMPrice = App.SelectedService.KMprice,
                     isdeterminPlace = "1",
                     TotalMony = totalMoney,
-                    OrderID = orderId.ToString(),
                     Status = "1"
                 };
+                var order = new OrderCar
+                {
+                    orderCar = new OrderCarData
+                    {
+                        UserID = request.UserID,
+                        DriverID = request.DriverID,
+                        TripTotalPrice = request.TotalMony,
+                        isdeterminPlace = request.isdeterminPlace,
+                        determinPlace_lat = request.determinPlace_lat,
+                        determinPlace_long = request.determinPlace_long,
+                        determinPlace_name = request.determinPlace_name,
+                        determinPlace_lat_From = request.determinPlace_latFrom,
+                        determinPlace_long_From = request.determinPlace_longFrom,
+                        determinPlace_name_From = request.determinPlace_nameFrom,
+                        distance = request.distance
+                    }
+                };
+                int orderId = await new RestClient_API().OrderCar(order);
+                if (orderId <= 0)
+                {
+                    ordering = false;
+                    string message = orderId == -3 ? language.RequestSent3 : orderId == -4 ? language.RequestSent4 : language.RequestSent2;
+                    await DisplayAlert(language.Confirmation, message, language.OK);
+                    return;
+                }
+                request.OrderID = orderId.ToString();
                 App.RequestObjectID = await App._DBmanger.NewRequestAsync(request);
                 App.HasBooking = true;
                 App.FromRequst = true;
