@@ -41,8 +41,6 @@ namespace Travel.Stubs.Device
                     Item(item, 0, "toolbar: " + (string.IsNullOrEmpty(item.Text) ? Image(item.IconImageSource) : item.Text));
             if (page is ContentPage content && content.Content != null)
                 View(content.Content, 0);
-            else if (page is TabbedPage || page is CarouselPage)
-                Line("(pages)");
         }
 
         static string Quote(string s) => "\"" + (s ?? "").Replace("\n", " / ") + "\"";

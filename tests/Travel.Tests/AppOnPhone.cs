@@ -93,13 +93,19 @@ namespace Travel.Tests
             return Tap("تاكيد الموقع");
         }
 
-        /// <summary>From the home map: a destination, a service, the nearest free car of it; returns the new Requests row.</summary>
-        public JsonNode Book(string digits, string service = "تاكسي")
+        /// <summary>From the home map: the airport as destination, a service, its fare confirmed; returns the screen after.</summary>
+        public string OfferedCars(string service)
         {
             ChooseOnMap(Destination, 15.5895, 32.5532);
             Tap("اطلب الان");
             Tap(service);
-            Tap("تأكيد الحجز");
+            return Tap("تأكيد الحجز");
+        }
+
+        /// <summary>From the home map: a destination, a service, the nearest free car of it; returns the new Requests row.</summary>
+        public JsonNode Book(string digits, string service = "تاكسي")
+        {
+            OfferedCars(service);
             Tap("row ");
             Answer(OK);
             return ParseRows("Requests", "UserPhone", "249" + digits).OrderBy(r => (string)r["createdAt"]).Last();

@@ -98,10 +98,7 @@ namespace Travel.Tests
         {
             using var app = new AppOnPhone();
             app.SignUp();
-            app.ChooseOnMap(AppOnPhone.Destination, 15.5895, 32.5532);
-            app.Tap("اطلب الان");
-            app.Tap("ركشة");
-            var rows = app.Tap("تأكيد الحجز").Split('\n').Where(l => l.Contains("] row ")).ToList();
+            var rows = app.OfferedCars("ركشة").Split('\n').Where(l => l.Contains("] row ")).ToList();
             Assert.Equal(2, rows.Count);
             Assert.Contains("Rickshaw Bajaj", rows[0]);
             Assert.Contains("Rickshaw TVS", rows[1]);

@@ -76,10 +76,7 @@ namespace Travel.Tests
             Assert.Equal("249911000503", (string)row["DriverPhone"]);
 
             // The same driver again within a minute: the booking service waits for the first request.
-            app.ChooseOnMap(AppOnPhone.Destination, 15.5895, 32.5532);
-            app.Tap("اطلب الان");
-            app.Tap("تاكسي");
-            app.Tap("تأكيد الحجز");
+            app.OfferedCars("تاكسي");
             Assert.Contains("ALERT التأكيد !: تم ارسال طلب سائق", app.Tap("row "));
             Assert.Single(AppOnPhone.ParseRows("Requests", "UserPhone", "249" + digits));
         }
