@@ -11,7 +11,7 @@ run=${TRAVEL_RUN_DIR:-/tmp/travel-run}
 pg_port=${TRAVEL_PG_PORT:-54329}
 parse_port=${TRAVEL_PARSE_PORT:-13370}
 server_port=${TRAVEL_SERVER_PORT:-15080}
-mkdir -p "$run"
+mkdir -p "$run" && run=$(cd "$run" && pwd)
 pids=()
 stop() {
   for pid in "${pids[@]}"; do kill "$pid" 2>/dev/null || true; done
@@ -37,9 +37,10 @@ psql="psql -h 127.0.0.1 -p $pg_port -U postgres -tAc"
 cat > "$run/parse-config.json" <<JSON
 {"appId":"YOUR_PARSE_APPLICATION_ID","masterKey":"travel-master-key","dotNetKey":"YOUR_PARSE_CLIENT_KEY",
  "allowClientClassCreation":true,"databaseURI":"postgres://travel:travel@127.0.0.1:$pg_port/travel",
- "port":$parse_port,"mountPath":"/parse","host":"127.0.0.1","logLevel":"error","logsFolder":"$run/parse-logs"}
+ "port":$parse_port,"mountPath":"/parse","host":"127.0.0.1","logLevel":"error","logsFolder":"$run/logs"}
 JSON
-"$here/parse/node_modules/.bin/parse-server" "$run/parse-config.json" >"$run/parse.log" 2>&1 &
+# Started from the run folder: parse-server writes its first log lines to ./logs before it reads logsFolder.
+(cd "$run" && exec "$here/parse/node_modules/.bin/parse-server" "$run/parse-config.json") >"$run/parse.log" 2>&1 &
 pids+=($!)
 
 dotnet build "$here/Server/Travel.Stubs.Server.csproj" -v q -nologo >/dev/null

@@ -494,10 +494,10 @@ namespace Travel
                                     new Language(LangID).TripDate + " : " + Order.Date + "\n" +
                                     new Language(LangID).status + " : " + new Functions().getStatusString(int.Parse(Order.Status)) + "\n" +
                                     new Language(LangID).PhoneNumberDriver + " : " + Order.DriverPhone;
-                    // A '#'-separated string for the route page: user, start, destination,
+                    // A '#'-separated string for the route page: driver, start, destination,
                     // distance, price. The trailing '#' joins it to the destination part, giving
-                    // for example "U#A#B#3.42#150".
-                    var Name = Order.UserName + "#" + Order.determinPlace_nameFrom + "#";
+                    // for example "D#A#B#3.42#150".
+                    var Name = Order.DriverName + "#" + Order.determinPlace_nameFrom + "#";
                     OrderUserImage = Order.UserImage;
                     DriverFristPostion.Latitude = Order.Latitude;
                     DriverFristPostion.Longitude = Order.Longitude;

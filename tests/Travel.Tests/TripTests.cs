@@ -135,6 +135,7 @@ namespace Travel.Tests
             app.Phone.Sleep();
             string trip = app.Phone.Resume();
             Assert.Contains("label \"Airport Road, Khartoum\"", trip);
+            Assert.Contains("label \"Salih Musa\"", trip);
             Assert.Contains("button \"رفض الطلب\"", trip);
         }
     }
