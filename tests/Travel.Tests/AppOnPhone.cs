@@ -57,6 +57,9 @@ namespace Travel.Tests
             return Regex.Matches(text, "SMS to " + phone + ": (\\d+)").Last().Groups[1].Value;
         }
 
+        /// <summary>The list rows on a screen, in order.</summary>
+        public static List<string> Rows(string screen) => screen.Split('\n').Where(l => l.Contains("] row ")).ToList();
+
         public static JsonNode Server => http.GetFromJsonAsync<JsonNode>(Environment.GetEnvironmentVariable("TRAVEL_BOOKING_URL") + "state").Result;
 
         static HttpRequestMessage ParseRequest(HttpMethod method, string path)

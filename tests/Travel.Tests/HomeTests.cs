@@ -98,7 +98,7 @@ namespace Travel.Tests
         {
             using var app = new AppOnPhone();
             app.SignUp();
-            var rows = app.OfferedCars("ركشة").Split('\n').Where(l => l.Contains("] row ")).ToList();
+            var rows = AppOnPhone.Rows(app.OfferedCars("ركشة"));
             Assert.Equal(2, rows.Count);
             Assert.Contains("Rickshaw Bajaj", rows[0]);
             Assert.Contains("Rickshaw TVS", rows[1]);
@@ -113,7 +113,7 @@ namespace Travel.Tests
         {
             using var app = new AppOnPhone();
             app.SignUp();
-            var rows = app.Tap("toolbar: أجرة").Split('\n').Where(l => l.Contains("] row ")).ToList();
+            var rows = AppOnPhone.Rows(app.Tap("toolbar: أجرة"));
             Assert.Equal(4, rows.Count);
             Assert.Contains("تاكسي", rows[1]);
             Assert.Contains("100", rows[1]);

@@ -110,7 +110,7 @@ namespace Travel.Tests
             app.Phone.Back();
             AppOnPhone.SetRequestStatus((string)taxi["objectId"], "2");
             app.Phone.Menu();
-            var rows = app.Tap("حُجزاتي").Split('\n').Where(l => l.Contains("] row ")).ToList();
+            var rows = AppOnPhone.Rows(app.Tap("حُجزاتي"));
             Assert.Equal(2, rows.Count);
             Assert.Contains(rows, r => r.Contains("Salih Musa") && r.Contains("تم قبول الطلب"));
             Assert.Contains(rows, r => r.Contains("Ahmed Ali") && r.Contains("تم الطلب"));
