@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Net.Http.Headers;
+using System.Security.Cryptography;
 using Travel.Model;
 using Travel.Database;
 
@@ -55,8 +56,25 @@ namespace Travel.Droid
 			}
 			catch (Exception ex)
 			{
-				return new List<UserLoginInfoData>();
+				// An empty list would read as "no such user" to AddUserAsync.
+				throw;
 			}
+		}
+		// Passwords are kept only as a salted PBKDF2 hash, "salt:hash" in Base64.
+		private static string HashPassword(string password, byte[] salt = null)
+		{
+			if (salt == null)
+			{
+				salt = new byte[16];
+				using (var random = RandomNumberGenerator.Create()) random.GetBytes(salt);
+			}
+			var hash = Rfc2898DeriveBytes.Pbkdf2(password ?? "", salt, 100000, HashAlgorithmName.SHA256, 32);
+			return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(hash);
+		}
+		private static bool PasswordMatches(string stored, string password)
+		{
+			var parts = (stored ?? "").Split(':');
+			return parts.Length == 2 && HashPassword(password, Convert.FromBase64String(parts[0])) == stored;
 		}
 		private static UserLoginInfoData FromParseObject(ParseObject po)
 		{
@@ -89,7 +107,7 @@ namespace Travel.Droid
 					var parseObject = new ParseObject("Customers")
 					{
 						["UserID"] = obj.UserID,
-						["userPassword"] = obj.userPassword,
+						["userPassword"] = HashPassword(obj.userPassword),
 						["UserType"] = obj.UserType,
 						["UserImage"] = obj.UserImage,
 						["UserEmail"] = obj.UserEmail,
@@ -107,7 +125,7 @@ namespace Travel.Droid
 				}
 				else
 				{
-					await UpdatePasswordAsync(obj.UserID, obj.userPassword);
+					return await UpdatePasswordAsync(obj.UserID, obj.userPassword);
 				}
 				return true;
 			}
@@ -123,9 +141,8 @@ namespace Travel.Droid
 			{
 				var isUser = await ParseObject.GetQuery("Customers")
 									.WhereEqualTo("Phone", username)
-									.WhereEqualTo("userPassword",password)
 									.WhereEqualTo("UserType", "1").FirstAsync();
-				return FromParseObject(isUser);
+				return PasswordMatches(Convert.ToString(isUser["userPassword"]), password) ? FromParseObject(isUser) : null;
 			}
 			catch (Exception ex)
 			{
@@ -152,14 +169,15 @@ namespace Travel.Droid
 						["Latitude"] = obj.Latitude,
 						["Longitude"] = obj.Longitude,
 						["CarTypeID"] = obj.CarTypeID,
-						["CarKey"] = obj.CarKey
+						["CarKey"] = obj.CarKey,
+						["SearchScope"] = obj.SearchScope
 					};
 					await parseObject.SaveAsync();
 				}
 			}
 			catch (Exception ex)
 			{
-				
+				throw;
 			}
 		}
 
@@ -292,7 +310,7 @@ namespace Travel.Droid
 				var find = all.Where(s => s.UserID == UserID).FirstOrDefault();
 				var findOne = await ParseObject.GetQuery("Customers")
 						   .GetAsync(find.ObjectID);
-				findOne["userPassword"] = pass;
+				findOne["userPassword"] = HashPassword(pass);
 				await findOne.SaveAsync();
 				return true;
 			}

@@ -1,6 +1,6 @@
 // Stand-in for the parts of Xamarin.Essentials the app calls: the served package's netstandard
-// build throws NotImplementedInReferenceAssembly for them. Preferences persist to a file in the
-// device folder (Travel.Stubs.DeviceState.Folder).
+// build throws NotImplementedInReferenceAssembly for them. Preferences and SecureStorage persist
+// to files of their own in the device folder (Travel.Stubs.DeviceState.Folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,29 +13,31 @@ namespace Xamarin.Essentials
     public static class Preferences
     {
         static readonly object gate = new object();
-        static string FilePath => Path.Combine(DeviceState.Folder, "preferences.json");
+        const string FileName = "preferences.json";
 
-        static Dictionary<string, string> Load()
+        static Dictionary<string, string> Load(string path)
         {
-            return File.Exists(FilePath)
-                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath))
+            return File.Exists(path)
+                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(path))
                 : new Dictionary<string, string>();
         }
 
-        static string Read(string key)
+        internal static string Read(string key, string file = FileName)
         {
             lock (gate)
-                return Load().TryGetValue(key, out var value) ? value : null;
+                return Load(Path.Combine(DeviceState.Folder, file)).TryGetValue(key, out var value) ? value : null;
         }
 
-        static void Write(string key, string value)
+        /// <summary>Stores the value in the file; a null value removes the key.</summary>
+        internal static void Write(string key, string value, string file = FileName)
         {
             lock (gate)
             {
-                var all = Load();
-                all[key] = value;
+                var path = Path.Combine(DeviceState.Folder, file);
+                var all = Load(path);
+                if (value == null) all.Remove(key); else all[key] = value;
                 Directory.CreateDirectory(DeviceState.Folder);
-                File.WriteAllText(FilePath, JsonConvert.SerializeObject(all));
+                File.WriteAllText(path, JsonConvert.SerializeObject(all));
             }
         }
 
@@ -48,6 +50,24 @@ namespace Xamarin.Essentials
         public static void Set(string key, bool value) => Write(key, value.ToString());
         public static void Set(string key, int value) => Write(key, value.ToString());
         public static void Set(string key, DateTime value) => Write(key, value.ToBinary().ToString());
+        public static void Remove(string key) => Write(key, null);
+    }
+
+    /// <summary>
+    /// Stands in for the phone's keystore-backed secure storage: values are kept apart from
+    /// Preferences, in a file of their own in the device folder.
+    /// </summary>
+    public static class SecureStorage
+    {
+        const string FileName = "securestorage.json";
+
+        public static Task<string> GetAsync(string key) => Task.FromResult(Preferences.Read(key, FileName));
+
+        public static Task SetAsync(string key, string value)
+        {
+            Preferences.Write(key, value, FileName);
+            return Task.CompletedTask;
+        }
     }
 
     public class FeatureNotSupportedException : NotSupportedException { }

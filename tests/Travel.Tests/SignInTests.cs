@@ -54,7 +54,8 @@ namespace Travel.Tests
             app.Type("ادخل الكود", AppOnPhone.Code("249" + digits));
             Assert.Contains("اسم المستخدم", app.Tap("تحقق"));
             var customer = AppOnPhone.ParseRows("Customers", "Phone", "249" + digits).Single();
-            Assert.Equal(AppOnPhone.Code("249" + digits), (string)customer["userPassword"]);
+            Assert.DoesNotContain(AppOnPhone.Code("249" + digits), (string)customer["userPassword"]);
+            Assert.Null(JsonNode.Parse(File.ReadAllText(Path.Combine(app.Folder, "preferences.json")))["Password"]);
         }
 
         [Fact]

@@ -5,7 +5,7 @@ namespace Travel.Config
 {
     /// <summary>
     /// The app's stored settings. Each one is the Preferences key of the same name, so code that
-    /// reads Preferences directly sees the same value.
+    /// reads Preferences directly sees the same value; the password alone is kept in SecureStorage.
     /// </summary>
     public static class Settings
     {
@@ -23,8 +23,8 @@ namespace Travel.Config
 
         public static string Password
         {
-            get => Preferences.Get("Password", "");
-            set => Preferences.Set("Password", value);
+            get => SecureStorage.GetAsync("Password").Result ?? "";
+            set => SecureStorage.SetAsync("Password", value).Wait();
         }
 
         public static string AutoLogin

@@ -33,9 +33,14 @@ namespace Travel.Model
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            // A stored start place is shown only when both coordinates are positive, so a place at
-            // or west of Greenwich or south of the equator is never copied into the field here.
-            if (!string.IsNullOrEmpty(App.FromPlace) && App.fromLongitude > 0 && App.fromLatitude > 0)
+            shown = true;
+            if (stopped)
+            {
+                stopped = false;
+                CallUpDateMap(10);
+            }
+            // A stored start place is shown only when its coordinates are set (not both zero).
+            if (!string.IsNullOrEmpty(App.FromPlace) && (App.fromLongitude != 0 || App.fromLatitude != 0))
             {
                 FromPlace.Text = App.FromPlace;
             }
@@ -63,15 +68,23 @@ namespace Travel.Model
             }
         }
 
+        /// <summary>The refresh timer stops once the page is left and starts again when it is shown.</summary>
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            shown = false;
+        }
+        bool shown, stopped, loading;
+
         public MainMapPage()
         {
             // Raised by the place picker after a choice. The destination text is always copied,
-            // but the start text is copied only under the same positive-coordinate rule used in
+            // but the start text is copied only under the same set-coordinates rule used in
             // OnAppearing.
             MessagingCenter.Subscribe<App>(this, "WhereYougoing", (sender) =>
             {
                 entry.Text = App.ToPlace;
-                if (!string.IsNullOrEmpty(App.FromPlace) && App.fromLongitude > 0 && App.fromLatitude > 0)
+                if (!string.IsNullOrEmpty(App.FromPlace) && (App.fromLongitude != 0 || App.fromLatitude != 0))
                 {
                     FromPlace.Text = App.FromPlace;
                 }
@@ -117,7 +130,7 @@ namespace Travel.Model
                 FontSize = 15,
                 Placeholder = App.LangID == 2? "اختر مكان البداية" : "choose your pickup place"
             };
-            if (!string.IsNullOrEmpty(App.FromPlace) && App.fromLongitude > 0 && App.fromLatitude > 0)
+            if (!string.IsNullOrEmpty(App.FromPlace) && (App.fromLongitude != 0 || App.fromLatitude != 0))
             {
                 FromPlace.Text = App.FromPlace;
             }
@@ -168,10 +181,8 @@ namespace Travel.Model
         {
             try
             {
-                // This is a fresh object, so on the first pass its coordinates convert to 0. The
-                // "My Current Location" pin therefore starts at 0,0 until the first timer refresh,
-                // which uses App.customPosition.
-                CustomPosition customPosition = new CustomPosition();
+                // The device position is read first, so the "My Current Location" pin starts there.
+                CustomPosition customPosition = App.customPosition = await new Functions().getCurrentLocation();
 
                 ToolbarItem tb4 = new ToolbarItem
                 {
@@ -234,8 +245,7 @@ namespace Travel.Model
                     customMap.Pins.Add(pin);
                 }
 
-                // Because customPosition was just created above, this branch runs on every call
-                // and always refreshes App.customPosition from the device.
+                // The device position is read once more when the first reading gave none.
                 if (customPosition.Latitude == null || customPosition.Longitude == null)
                 {
                     customPosition = await new Functions().getCurrentLocation();
@@ -243,12 +253,14 @@ namespace Travel.Model
                 }
 
                 customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(Convert.ToDouble(App.customPosition.Latitude), Convert.ToDouble(App.customPosition.Longitude)), Distance.FromKilometers(0.5)));
-                // Started once per page instance. The timer keeps running while its callback
-                // returns true, even after the page is left.
+                // Started once per page instance. It stops once the page is left, and OnAppearing
+                // starts it again.
                 CallUpDateMap(10);
             }
             catch (Exception ex)
             {
+                // The refresh still starts, so the pins and the start place come with it.
+                CallUpDateMap(10);
             }
         }
 
@@ -313,13 +325,19 @@ namespace Travel.Model
         public void CallUpDateMap(int ExpectedTicks)
         {
             Device.StartTimer(TimeSpan.FromSeconds(ExpectedTicks), () => {
-                if (!string.IsNullOrEmpty(App.FromPlace) && App.fromLongitude > 0 && App.fromLatitude > 0)
+                if (!shown)
+                {
+                    stopped = true;
+                    return false;
+                }
+                if (!string.IsNullOrEmpty(App.FromPlace) && (App.fromLongitude != 0 || App.fromLatitude != 0))
                 {
                     FromPlace.Text = App.FromPlace;
                 }
-                // This is not awaited. A slow request can overlap the next tick, and the later
-                // finish replaces the pins.
-                GetAllCars();
+                // This is not awaited; a tick while the last request still runs is skipped, so
+                // replies can't land out of order.
+                if (!loading)
+                    GetAllCars();
                 return true;
             });
         }
@@ -331,6 +349,7 @@ namespace Travel.Model
         /// </summary>
         private async System.Threading.Tasks.Task<bool> GetAllCars()
         {
+            loading = true;
             try
             {
                 CustomPosition customPosition = App.customPosition;
@@ -383,6 +402,7 @@ namespace Travel.Model
             }
             catch (Exception ex)
             { }
+            loading = false;
             return true;
         }
     }

@@ -61,10 +61,8 @@ namespace Travel.Model
         {
             try
             {
-                // This is a fresh object, so its coordinates convert to 0 here. The distances
-                // below are measured from 0,0 until the first timer refresh, which uses
-                // App.customPosition.
-                CustomPosition customPosition = new CustomPosition();
+                // The device position is read first, so the distances below are measured from it.
+                CustomPosition customPosition = App.customPosition = await new Functions().getCurrentLocation();
 
                 ToolbarItem tb4 = new ToolbarItem
                 {
@@ -135,8 +133,7 @@ namespace Travel.Model
                     customMap.Pins.Add(pin);
                 }
 
-                // This is always true because customPosition was just created, so the device
-                // location is read on every call.
+                // The device position is read once more when the first reading gave none.
                 if (customPosition.Latitude == null || customPosition.Longitude == null)
                 {
                     customPosition = await new Functions().getCurrentLocation();
@@ -148,6 +145,8 @@ namespace Travel.Model
             }
             catch (Exception ex)
             {
+                // The refresh still starts, so the pins come with its first tick.
+                CallUpDateMap(10);
             }
         }
 
@@ -179,11 +178,37 @@ namespace Travel.Model
             Navigation.PushAsync(new Views.Services.RentPage());
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            shown = true;
+            if (stopped)
+            {
+                stopped = false;
+                CallUpDateMap(10);
+            }
+        }
+
+        /// <summary>The refresh timer stops once the page is left and starts again when it is shown.</summary>
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            shown = false;
+        }
+        bool shown, stopped, loading;
+
         public void CallUpDateMap(int ExpectedTicks)
         {
             Device.StartTimer(TimeSpan.FromSeconds(ExpectedTicks), () => {
-                // This is not awaited. Overlapping requests can finish out of order.
-                GetAllCars();
+                if (!shown)
+                {
+                    stopped = true;
+                    return false;
+                }
+                // This is not awaited; a tick while the last request still runs is skipped, so
+                // replies can't land out of order.
+                if (!loading)
+                    GetAllCars();
                 return true;
             });
         }
@@ -195,6 +220,7 @@ namespace Travel.Model
         /// </summary>
         private async Task<bool> GetAllCars()
         {
+            loading = true;
             try
             {
                 CustomPosition customPosition = App.customPosition;
@@ -251,6 +277,7 @@ namespace Travel.Model
             }
             catch (Exception ex)
             { }
+            loading = false;
             return true;
         }
     }

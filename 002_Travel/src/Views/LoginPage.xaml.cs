@@ -1,7 +1,9 @@
 using Newtonsoft.Json;
 using Plugin.Media;
 using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Services;
 using System;
+using System.Linq;
 using Travel.Config;
 using Travel.Model;
 using Travel.ModelView;
@@ -124,7 +126,7 @@ namespace Travel.Views
                                 Settings.Password = Password.Text;
                                 Settings.AutoLogin = "1";
                                 Preferences.Set("UserName", App.PhoneNoFromReg);
-                                Preferences.Set("Password", Password.Text);
+                                Preferences.Remove("Password");
                                 Preferences.Set("AutoLogin", "1");
 
                                 App.UserId = d.UserID;
@@ -176,7 +178,7 @@ namespace Travel.Views
                             {
                             //en mgs
 
-                            await DisplayAlert("an error occurred", "حدث خطأ ما ", new Language(App.LangID).OK);
+                            await DisplayAlert("an error occurred", "Something went wrong", new Language(App.LangID).OK);
                             }
 
                             else
@@ -192,6 +194,9 @@ namespace Travel.Views
             catch (Exception)
             {
                 firstTime = true;
+                if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
+                    await Navigation.RemovePopupPageAsync(loadingPage);
+                await DisplayAlert(App.LangID == 1 ? "an error occurred" : "حدث خطأ", App.LangID == 1 ? "Something went wrong" : "حدث خطأ ما ", new Language(App.LangID).OK);
             }
 
 

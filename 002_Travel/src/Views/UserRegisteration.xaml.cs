@@ -29,7 +29,7 @@ namespace Travel.Views
                 OnSecondTimeLogin.IsVisible = true;
                 // This call is not awaited, so the constructor finishes before the login
                 // completes, and the login later replaces MainPage from its async continuation.
-                GetautoLogin(Preferences.Get("UserName", ""), Preferences.Get("Password", ""));
+                GetautoLogin(Preferences.Get("UserName", ""), Settings.Password);
             }
             else
             {
@@ -72,7 +72,7 @@ namespace Travel.Views
             // after an inactive status shows the form instead.
             if (Preferences.Get("AutoLogin", "0") == "1")
             {
-                GetautoLogin(Preferences.Get("UserName", ""), Preferences.Get("Password", ""));
+                GetautoLogin(Preferences.Get("UserName", ""), Settings.Password);
             }
         }
 

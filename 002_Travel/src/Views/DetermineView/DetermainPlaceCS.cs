@@ -236,16 +236,14 @@ namespace Travel.Views.DetermineView
                     P = e.Position;
                     double lat1 = e.Position.Latitude;
                     double long2 = e.Position.Longitude;
-                    // The fields are set before the box check, so a refused tap still replaces the
-                    // stored coordinates while the pin, label and address stay as before. Pressing
-                    // OK after that saves the refused point under the old address.
-                    lat = lat1;
-                    longt = long2;
                     // Taps are accepted only inside this latitude and longitude box. Latitude must
                     // be strictly between 10 and 21.9, while longitude may equal either end of
-                    // 22.3 to 36.9. Any tap outside the box gets the note below and no pin.
-                    if(lat>10 && lat<21.9 && longt>=22.3 && longt<=36.9)
+                    // 22.3 to 36.9. Any tap outside the box gets the note below and no pin, and
+                    // the stored coordinates stay as before.
+                    if(lat1>10 && lat1<21.9 && long2>=22.3 && long2<=36.9)
                     {
+                        lat = lat1;
+                        longt = long2;
                         var geoCoder = new Geocoder();
                         var possibleAddresses = await MyGeocoder.GetAddressesForPosition2Async(e.Position.Latitude, e.Position.Longitude, App.geoapify_APIKey);
 
@@ -279,10 +277,9 @@ namespace Travel.Views.DetermineView
             {
                 Clicked = true;
 
-                // A failed lookup clears the busy flag and reruns the whole tap with the same
-                // arguments, so the lookup is retried until one attempt succeeds, with no limit on
-                // the number of tries.
-                CustomMap_Tap(this, e);
+                // A failed lookup clears the busy flag and tells the user, who may tap again.
+                load.IsRunning = false;
+                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "Ok");
             }
         }
     }

@@ -396,18 +396,16 @@ namespace Travel.Views.DetermineView
 
                     double lag = e.Position.Latitude;
                     double log = e.Position.Longitude;
-                    // lat and longt are set before the bounds check, so a rejected tap still
-                    // replaces the point OK will save, while Address stays as before.
-                    lat = lag;
-                    longt = log;
 
 
 
                     // This rough bounding box stands for Sudan: latitude strictly between 10 and
                     // 21.9, longitude 22.3 to 36.9 inclusive; for example 15.5, 32.5 passes and
-                    // 9.9, 30 is rejected.
-                    if (lat > 10 && lat < 21.9 && longt >= 22.3 && longt <= 36.9)
+                    // 9.9, 30 is rejected. A rejected tap leaves the point OK will save as it was.
+                    if (lag > 10 && lag < 21.9 && log >= 22.3 && log <= 36.9)
                     {
+                        lat = lag;
+                        longt = log;
                         var geocoder = new Geocoder();
 
                         var addresses = await MyGeocoder.GetAddressesForPosition2Async(e.Position.Latitude, e.Position.Longitude, App.geoapify_APIKey);
@@ -446,9 +444,9 @@ namespace Travel.Views.DetermineView
                 
                 await Navigation.RemovePopupPageAsync(loadingPage);
            
-                // After any failure the handler calls itself again with the same tap and no limit,
-                // so an error that keeps happening loops without end.
-                CustomMap_Tap(this, e);
+                // After any failure the busy indicator stops and the user is told, and may tap again.
+                load.IsRunning = false;
+                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "Ok");
             }
 
            
