@@ -57,6 +57,15 @@ namespace Travel.Tests
             return Regex.Matches(text, "SMS to " + phone + ": (\\d+)").Last().Groups[1].Value;
         }
 
+        /// <summary>Ten minutes on: the registration time the phone stored is older than five minutes.</summary>
+        public static void TenMinutesOn(string folder)
+        {
+            var preferences = Path.Combine(folder, "preferences.json");
+            var stored = JsonNode.Parse(File.ReadAllText(preferences));
+            stored["RegisterDate"] = DateTime.Now.AddMinutes(-10).ToBinary().ToString();
+            File.WriteAllText(preferences, stored.ToJsonString());
+        }
+
         /// <summary>The list rows on a screen, in order.</summary>
         public static List<string> Rows(string screen) => screen.Split('\n').Where(l => l.Contains("] row ")).ToList();
 

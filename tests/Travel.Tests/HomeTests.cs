@@ -33,8 +33,7 @@ namespace Travel.Tests
                 Assert.Contains("pin \"" + car + "\"", screen);
             Assert.DoesNotContain("Nissan Sunny", screen);
             Assert.Contains("search (اختر مكان البداية) \"Al Mashtal Street, Khartoum\"", screen);
-            Assert.Contains("pin \"Mona\" 0,0", screen);
-            Assert.Contains("pin \"Mona\" 15.5007,32.5599", app.Wait(10));
+            Assert.Contains("pin \"Mona\" 15.5007,32.5599", screen);
         }
 
         [Fact]
@@ -69,7 +68,11 @@ namespace Travel.Tests
         {
             using var app = new AppOnPhone();
             app.SignUp();
-            app.ChooseOnMap(AppOnPhone.Pickup, 15.6103, 32.5296);
+            app.Tap(AppOnPhone.Pickup);
+            app.Phone.MapTap(app.Phone.Find("] map "), 15.6103, 32.5296);
+            app.Phone.MapTap(app.Phone.Find("] map "), 30.04, 31.23);
+            app.Answer("Ok");
+            app.Tap("تاكيد الموقع");
             app.ChooseOnMap(AppOnPhone.Destination, 15.5895, 32.5532);
             string services = app.Tap("اطلب الان");
             foreach (var service in new[] { "ركشة", "تاكسي", "أمجاد", "ليموزين" })

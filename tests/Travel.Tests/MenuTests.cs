@@ -17,6 +17,8 @@ namespace Travel.Tests
         public void FeedbackIsSentToTheBookingService()
         {
             using var app = SignedUpOn("ملاحظات واقترحات", out string digits);
+            Assert.Contains("ALERT تاكيد : اختار نوع الملاحظة", app.Tap("button \"Send\""));
+            app.Answer(AppOnPhone.OK);
             app.Phone.Pick(app.Phone.Find("picker"), "suggestion");
             app.Type("editor", "More rickshaws at night, please");
             Assert.Contains("ALERT تاكيد : تم الارسال", app.Tap("button \"Send\""));

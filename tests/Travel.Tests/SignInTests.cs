@@ -5,15 +5,6 @@ namespace Travel.Tests
 {
     public class SignInTests
     {
-        /// <summary>Ten minutes on: the registration time the phone stored is older than five minutes.</summary>
-        static void TenMinutesOn(string folder)
-        {
-            var preferences = Path.Combine(folder, "preferences.json");
-            var stored = JsonNode.Parse(File.ReadAllText(preferences));
-            stored["RegisterDate"] = DateTime.Now.AddMinutes(-10).ToBinary().ToString();
-            File.WriteAllText(preferences, stored.ToJsonString());
-        }
-
         [Fact]
         public void RegisteringAPhoneSendsACodeAndOpensTheCodePage()
         {
@@ -85,7 +76,7 @@ namespace Travel.Tests
             second.Type("اسم المستخدم", "Sara");
             second.Tap("Next");
             second.Dispose();
-            TenMinutesOn(first.Folder);
+            AppOnPhone.TenMinutesOn(first.Folder);
             using var later = new AppOnPhone(first.Folder);
             Assert.Contains("اطلب الان", later.Screen);
         }
@@ -98,7 +89,7 @@ namespace Travel.Tests
             app.Phone.Menu();
             Assert.Contains("رقم التلفون", app.Tap("تسجيل خروج"));
             app.Dispose();
-            TenMinutesOn(app.Folder);
+            AppOnPhone.TenMinutesOn(app.Folder);
             using var next = new AppOnPhone(app.Folder);
             Assert.Contains("رقم التلفون", next.Screen);
         }

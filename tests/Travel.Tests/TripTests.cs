@@ -96,6 +96,24 @@ namespace Travel.Tests
         }
 
         [Fact]
+        public void ATripFromMyBookingsCancelledByTheDriverGoesBackToThemOnce()
+        {
+            using var first = new AppOnPhone();
+            string digits = first.SignUp();
+            var request = first.Book(digits);
+            first.Dispose();
+            AppOnPhone.TenMinutesOn(first.Folder);
+            using var app = new AppOnPhone(first.Folder);
+            app.Phone.Menu();
+            app.Tap("حُجزاتي");
+            app.Tap("Salih Musa");
+            AppOnPhone.SetRequestStatus((string)request["objectId"], "6");
+            Assert.Contains("ALERT التأكيد !: تم إلغاء طلبك من السائق", app.Wait(5));
+            Assert.Contains("Salih Musa", app.Answer(AppOnPhone.OK));
+            Assert.DoesNotContain("ALERT", app.Wait(10));
+        }
+
+        [Fact]
         public void MyBookingsListsTheOrdersAndReopensTheOneTapped()
         {
             using var app = new AppOnPhone();

@@ -27,6 +27,7 @@ namespace Travel.Views.Services
         List<Travel.Model.paramterValue> ParameterValues;
         string[] key = new string[50];
         int loopNumber = 0;
+        int addressTries = 0;
 
         /// <summary>
         /// Fills the pickup place from the current custom position through the geocoder and stores
@@ -49,9 +50,13 @@ namespace Travel.Views.Services
             }
             catch (Exception)
             {
-                // Any failure, including a geocoder that keeps throwing, retries with no limit or
-                // delay.
-                getAddress();
+                // A failure, such as a geocoder that keeps throwing, is retried after a pause, at
+                // most five times.
+                if (++addressTries < 5)
+                {
+                    await System.Threading.Tasks.Task.Delay(2000);
+                    getAddress();
+                }
             }
         }
         public AutoSearchBookingPage(double kmprice, string startFrom, string value)
@@ -163,12 +168,14 @@ namespace Travel.Views.Services
                 double total = Convert.ToDouble(startFrom) + Convert.ToDouble(kmprice) * distance;
                 TotalMonay = Math.Round(total, 2).ToString(); ;
                 App.distance = distance;
+                TotalDistance.Text = Math.Round(distance, 2).ToString();
+                TotalAmount.Text = TotalMonay.ToString();
             }
             else
             {
-                // Retries are capped by loopNumber, which is shared with OnAppearing and never
-                // reset, so at most five retries happen over the page's lifetime; after that the
-                // alert shows and the modal is closed.
+                // Retries are capped by loopNumber, which is shared with OnAppearing and reset
+                // each time the page appears, so at most five retries happen per appearance;
+                // after that the alert shows and the modal is closed.
                 if (loopNumber < 5)
                 {
                     GetLoop();
@@ -187,6 +194,7 @@ namespace Travel.Views.Services
         {
             // Confirm stays disabled until a distance has been parsed and priced successfully.
             Confiram.IsEnabled = false;
+            loopNumber = 0;
             if (!String.IsNullOrEmpty(App.ToPlace))
             {
                 GoingingTo.Text = App.ToPlace;
@@ -220,8 +228,8 @@ namespace Travel.Views.Services
                     if (loopNumber < 5)
                     {
                         // The retry runs without being awaited, so the totals set below still show
-                        // the old distance and fare; GetLoop itself does not update TotalDistance
-                        // or TotalAmount.
+                        // the old distance and fare until GetLoop updates TotalDistance and
+                        // TotalAmount.
                         GetLoop();
                     }
                     else

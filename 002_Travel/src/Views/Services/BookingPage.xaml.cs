@@ -55,8 +55,9 @@ namespace Travel.Views.Services
                 
                 var locDistance = f.distance(Convert.ToDouble(App.ToLat), Convert.ToDouble(App.ToLong), Convert.ToDouble(App.customPosition.Latitude), Convert.ToDouble(App.customPosition.Longitude),'K');
                // Fare is the base price plus the per-km price for every km after the first. For
-               // example, FromPrice 10, kmprice 5 and a 3.4 km trip give 10 + 5 × 2.4 = 22.
-               var totmoney=Convert.ToDouble(App.FromPrice)+(Convert.ToDouble(kmprice)*(locDistance-1));
+               // example, FromPrice 10, kmprice 5 and a 3.4 km trip give 10 + 5 × 2.4 = 22; a trip
+               // under 1 km costs the base price.
+               var totmoney=Convert.ToDouble(App.FromPrice)+(Convert.ToDouble(kmprice)*Math.Max(locDistance-1, 0));
                 TotalMonay = Math.Round(totmoney, 2).ToString();
                 TotalPrice.Text = "Distance is :"+Math.Round(locDistance, 2).ToString()+" KM  Price is :"+Math.Round(totmoney, 2).ToString() + " SDG";
             }

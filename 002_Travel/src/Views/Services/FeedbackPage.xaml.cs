@@ -23,7 +23,11 @@ namespace Travel.Views.Services
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-
+            if (TypeComplaints.SelectedItem == null)
+            {
+                await DisplayAlert(App.LangID == 1 ? "Note" : "تاكيد ", App.LangID == 1 ? "Select Type of Feedback" : "اختار نوع الملاحظة", new Language(App.LangID).OK);
+                return;
+            }
 
             var client = new RestClient.RestClient_API();
             var serviceIn = new Model.complaintIn();

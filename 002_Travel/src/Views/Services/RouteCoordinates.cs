@@ -114,10 +114,28 @@ namespace Travel.Views.Services
 
          
 
-         // Redraws the pins every 20 seconds for as long as the callback keeps returning true,
-         // which it always does.
+         // Redraws the pins every 20 seconds while the page is shown; it stops once the page is
+         // left and OnAppearing starts it again.
          CallUpdateLocation(20);
 
+        }
+
+        bool shown, stopped;
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            shown = true;
+            if (stopped)
+            {
+                stopped = false;
+                CallUpdateLocation(20);
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            shown = false;
         }
 
         /// <summary>
@@ -263,6 +281,7 @@ namespace Travel.Views.Services
                     if (App.Munite == 1)
                     {
                         App.NewRegust = false;
+                        TimerReturn = false;
 
                         App.TimerCondiction = 100;
                         App.Secand = 0;
@@ -775,6 +794,11 @@ namespace Travel.Views.Services
         public void CallUpdateLocation(int ExpectedTicks)
         {
             Device.StartTimer(TimeSpan.FromSeconds(ExpectedTicks), () => {
+                if (!shown)
+                {
+                    stopped = true;
+                    return false;
+                }
                 UpdateLocation();
 
                 return true; // True = Repeat again, False = Stop the timer
@@ -784,7 +808,7 @@ namespace Travel.Views.Services
         }
         /// <summary>
         /// The timer stops itself by returning GetOrderStatusID. That flag is cleared on status 5
-        /// and on status 6 when App.FromRequst is set.
+        /// and on status 6.
         /// </summary>
         public void CallOrderStatusLocation(int ExpectedTicks)
         {
@@ -921,6 +945,7 @@ var orderData = result.FirstOrDefault(s => s.ObjectID == App.RequestObjectID);
                         }
                         else
                         {
+                            GetOrderStatusID = false;
                             await Navigation.PopAsync();
                         }
                     }
@@ -1183,7 +1208,7 @@ var orderData = result.FirstOrDefault(s => s.ObjectID == App.RequestObjectID);
             }
             catch (Exception)
             {
-               
+                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "Ok");
             }
 
         }
