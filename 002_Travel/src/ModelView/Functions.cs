@@ -202,7 +202,7 @@ namespace Travel.ModelView
                 x = 7;
             }
             string[] e = { "", "Regust Is Done", "Accepted Requst", "Going To Customer " , "Trip Started" , "Trip Ended" , "Trip Canceled", "Trip Rejected" };
-            string[] a = { "", "تم الطلب", "تم قبول الطلب", "في الطريق الي الزبون","تم بدء الرحلة", "تم إنهاء الرحلة", "تم إلغاء الرحلة" , "تم إلغاء الرحلة" };
+            string[] a = { "", "تم الطلب", "تم قبول الطلب", "في الطريق الي الزبون","تم بدء الرحلة", "تم إنهاء الرحلة", "تم إلغاء الرحلة" , "تم رفض الرحلة" };
             // LangID 1 selects English. Every other value selects Arabic.
             if (App.LangID == 1) { return e[x]; } else { return a[x]; }
         }
@@ -225,7 +225,8 @@ namespace Travel.ModelView
         {
             double theta = lon1 - lon2;
             double dist = Math.Sin(deg2rad(lat1)) * Math.Sin(deg2rad(lat2)) + Math.Cos(deg2rad(lat1)) * Math.Cos(deg2rad(lat2)) * Math.Cos(deg2rad(theta));
-            dist = Math.Acos(dist);
+            // Rounding can push the sum for two equal points just above 1, where Acos gives NaN.
+            dist = Math.Acos(Math.Min(dist, 1));
             dist = rad2deg(dist);
             dist = dist * 60 * 1.1515;
             if (unit == 'K')
@@ -419,7 +420,7 @@ namespace Travel.ModelView
             try
             {
 
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 httpClient.BaseAddress = new Uri(BASEURL);
                 StringContent queryString = new StringContent("{}", Encoding.UTF8, "application/json");
                 HttpResponseMessage httpResponse = null;
@@ -435,6 +436,7 @@ namespace Travel.ModelView
 
 
                 string Result = await httpResponse.Content.ReadAsStringAsync(); //Get response
+                httpResponse.Dispose();
 
                 if (Result != null)
                 {
@@ -467,7 +469,7 @@ namespace Travel.ModelView
                 // Waypoints are joined with '|' and inserted without escaping, so both places must
                 // already be in the form the API accepts.
                 string URL = BASEURL + "?waypoints=" + origin + "|" + destination + "&mode=drive&apiKey=" + App.geoapify_APIKey;
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
 
                 StringContent queryString = new StringContent("{}", Encoding.UTF8, "application/json");
                 HttpResponseMessage httpResponse = null;
@@ -485,6 +487,7 @@ namespace Travel.ModelView
             
 
                 string Result = await httpResponse.Content.ReadAsStringAsync(); //Get response
+                httpResponse.Dispose();
                 // Bodies of HTTP error responses are still parsed and returned as JSON.
                 if (Result != null)
                 {

@@ -44,7 +44,7 @@ namespace Travel.ModelView
         /// </summary>
         public static async Task<IEnumerable<string>> GetAddressesForPositionAsync(double lat, double lon, string key)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var result = string.Format((Environment.GetEnvironmentVariable("TRAVEL_GOOGLE_URL") ?? "https://maps.googleapis.com/") + "maps/api/geocode/json?latlng={0},{1}&key={2}", lat, lon, key);
             var r = JObject.Parse(await client.GetStringAsync(result))["results"];
             var addresses = new List<String>();
@@ -58,7 +58,7 @@ namespace Travel.ModelView
         public static async Task<IEnumerable<string>> GetAddressesForPosition2Async(double lat, double lon, string key)
         {
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             // Asks for Arabic results limited to Sudan, at most 10.
             var result = string.Format((Environment.GetEnvironmentVariable("TRAVEL_GEOAPIFY_URL") ?? "https://api.geoapify.com/") + "v1/geocode/reverse?lat={0}&lon={1}&lang=ar&filter=countrycode:sd&limit=10&apiKey={2}", lat, lon, key);
             var r = JObject.Parse(await client.GetStringAsync(result))["features"];

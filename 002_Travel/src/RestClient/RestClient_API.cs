@@ -810,16 +810,17 @@ namespace Travel.RestClient
 		{
 			if (_mediaFile != null)
 			{
-				MultipartFormDataContent content = new MultipartFormDataContent();
+				using MultipartFormDataContent content = new MultipartFormDataContent();
 				// The form name and file name are wrapped in quotes by hand.
 				content.Add(new StreamContent(_mediaFile.GetStream()), "\"file\"", "\"" + _mediaFile.Path + "\"");
 
 				// Uses a separate HttpClient without the native handler or the buffer limit.
-				var client = new HttpClient();
+				using var client = new HttpClient();
 
 				var uri = url + "api/UploadImage/UploadImage";
 
-				return(await (await client.PostAsync(uri, content)).Content.ReadAsStringAsync()).Replace("\"", ""); ;
+				using var response = await client.PostAsync(uri, content);
+				return(await response.Content.ReadAsStringAsync()).Replace("\"", ""); ;
 			}
 
 			return "-1$ No files";

@@ -1,6 +1,8 @@
 using System;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Services;
+using System.Linq;
 
 namespace Travel.Views
 {
@@ -23,8 +25,8 @@ namespace Travel.Views
             try
             {
 
-                // IsNullOrEmpty lets a name of only spaces through.
-                if (string.IsNullOrEmpty(EntryUserName.Text))
+                // A name of only spaces counts as empty.
+                if (string.IsNullOrWhiteSpace(EntryUserName.Text))
                 {
                     lblMsg.Text = "ادخل اسم المستخدم";
                     EntryUserName.Focus();
@@ -55,8 +57,10 @@ namespace Travel.Views
             }
             catch (Exception)
             {
-                // Any failure only closes the overlay; lblMsg is left unchanged.
-                await Navigation.RemovePopupPageAsync(loadingPage);
+                // Any failure closes the overlay, if it is still up, and says so in lblMsg.
+                if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
+                    await Navigation.RemovePopupPageAsync(loadingPage);
+                lblMsg.Text = App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري";
             }
         }
     }

@@ -43,8 +43,8 @@ namespace Travel.Views.DetermineView
          
             search_bar.TextChanged += Search_Bar_TextChanged;
           
-            // Fewer than three typed characters fire no lookup, so the spinner started in
-            // TextChanged keeps running until text reaches that length or is cleared.
+            // Fewer than three typed characters fire no lookup, so TextChanged starts no spinner
+            // for them.
             search_bar.MinimumSearchText = 3;
   
             results_list.ItemSelected += Results_List_ItemSelected;
@@ -107,7 +107,7 @@ namespace Travel.Views.DetermineView
 
         private void Search_Bar_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(e.NewTextValue))
+            if (!string.IsNullOrEmpty(e.NewTextValue) && e.NewTextValue.Length >= search_bar.MinimumSearchText)
             {
                 results_list.IsVisible = false;
 
@@ -147,22 +147,20 @@ namespace Travel.Views.DetermineView
                 if (place != null)
                 {
                     // The Search fields drive the map page's OnAppearing and message handler, and
-                    // those zero the coordinates once used; the To fields are written here as
-                    // well, so a search always sets the destination, even when the map page was
-                    // opened for pickup.
+                    // those zero the coordinates once used; the map page writes them to the field
+                    // it was opened for, so a pickup search leaves the destination as it was.
                     App.SearchName = place.Name;
                     App.SearchLatitude = place.Latitude;
                     App.SearchLongitude = place.Longitude;
-                    App.ToPlace = place.Name;
-                    App.ToLat = place.Latitude;
-                    App.ToLong = place.Longitude;
                     await Navigation.PopAsync();
 
                 }
+                else
+                    await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
             }
             catch (Exception)
             {
-
+                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
             }
         }
     }

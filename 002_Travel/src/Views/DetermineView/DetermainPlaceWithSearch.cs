@@ -269,8 +269,8 @@ namespace Travel.Views.DetermineView
         }
         protected override void OnAppearing()
         {
-            // Takes a result left by AutoComplatePlacePage; it also overwrites the To fields,
-            // whatever v is.
+            // Takes a result left by AutoComplatePlacePage; the To fields are written only when
+            // the page was opened for the destination (v == 1).
             if (!string.IsNullOrEmpty(App.SearchName) && App.SearchLatitude > 0 && App.SearchLongitude > 0)
             {
                 Pin pin = new Pin
@@ -281,9 +281,12 @@ namespace Travel.Views.DetermineView
                 customMap.Pins.Clear();
                 customMap.Pins.Add(pin);
                 customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(App.SearchLatitude, App.SearchLongitude), Distance.FromMiles(1)));
-                App.ToPlace = App.SearchName;
-                App.ToLat = App.SearchLatitude;
-                App.ToLong = App.SearchLongitude;
+                if (v == 1)
+                {
+                    App.ToPlace = App.SearchName;
+                    App.ToLat = App.SearchLatitude;
+                    App.ToLong = App.SearchLongitude;
+                }
                 lat = App.SearchLatitude;
                 longt = App.SearchLongitude;
                 lbl.Text = App.SearchName;

@@ -165,7 +165,7 @@ namespace Travel.Views.Services
                 distance = double.Parse(strings[1].Replace("km", "").Replace("m", "").Trim());
                 // Fare is the starting price plus the per-kilometre price times the distance, e.g.
                 // startFrom "5" and kmprice 2 over 12.5 km gives 30.
-                double total = Convert.ToDouble(startFrom) + Convert.ToDouble(kmprice) * distance;
+                double total = Convert.ToDouble(startFrom, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(kmprice) * distance;
                 TotalMonay = Math.Round(total, 2).ToString(); ;
                 App.distance = distance;
                 TotalDistance.Text = Math.Round(distance, 2).ToString();
@@ -219,7 +219,7 @@ namespace Travel.Views.Services
                     Confiram.IsEnabled = true;
                     distance = double.Parse(strings[1].Replace("km", "").Replace("m", "").Trim());
 
-                    double total = Convert.ToDouble(startFrom) + Convert.ToDouble(kmprice) * distance;
+                    double total = Convert.ToDouble(startFrom, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(kmprice) * distance;
                     TotalMonay = Math.Round(total, 2).ToString(); ;
                     App.distance = distance;
                 }
@@ -335,7 +335,7 @@ namespace Travel.Views.Services
                     if (sender == stack[j])
                     {
                         paramterValue paramterValue = ParameterValues[j];
-                        kmprice = double.Parse(paramterValue.KMprice);
+                        kmprice = double.Parse(paramterValue.KMprice, System.Globalization.CultureInfo.InvariantCulture);
                         startFrom = paramterValue.FromPrice;
                         value = paramterValue.value;
 
@@ -346,7 +346,7 @@ namespace Travel.Views.Services
                             // locally rather than the distance from the service.
                             distance = new Functions().distance(Convert.ToDouble(App.ToLat), Convert.ToDouble(App.ToLong), App.fromLatitude, App.fromLongitude, 'K');
 
-                            double total = Convert.ToDouble(startFrom) + Convert.ToDouble(kmprice) * distance;
+                            double total = Convert.ToDouble(startFrom, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(kmprice) * distance;
                             TotalMonay = Math.Round(total, 2).ToString(); ;
                             App.distance = distance;
                             TotalDistance.Text = Math.Round(distance, 2).ToString();

@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Travel.Model;
 using Travel.ModelView;
 using Travel.RestClient;
@@ -91,8 +92,8 @@ namespace Travel.Views.Services
         }
         /// <summary>
         /// Builds one update for the field chosen by TypeOfClicked, validates it, sends it, and on
-        /// success returns that field to its read-only view. Any exception is swallowed without a
-        /// message.
+        /// success returns that field to its read-only view. Any exception stops the spinner and
+        /// shows the "not complete" alert.
         /// </summary>
         private async void SaveUpdate_Clicked(object sender, EventArgs e)
         {
@@ -108,9 +109,6 @@ namespace Travel.Views.Services
                 if (TypeOfClicked == 1)
                 {
                     profileClass.profile.NewItem1 = EntryUserName.Text;
-                    // The App value is set before the service replies. On success the labels are
-                    // refreshed from these App values.
-                    App.UserName = EntryUserName.Text;
                 }
                 else if (TypeOfClicked == 2)
                 {
@@ -122,7 +120,6 @@ namespace Travel.Views.Services
                     else
                     {
                         profileClass.profile.NewItem1 = EntryUserPhone.Text;
-                        App.User_phone = EntryUserPhone.Text;
                     }
                 }
                 else if (TypeOfClicked == 3)
@@ -136,7 +133,7 @@ namespace Travel.Views.Services
                         isOk = false;
                         if (App.LangID == 1) { Error = "Email Is incorrect"; } else { Error = "البريد الالكتروني غير صحيح"; }
                     }
-                    else{ profileClass.profile.NewItem1 = EntryUserEmail.Text; App.UserEmail = EntryUserEmail.Text; }
+                    else{ profileClass.profile.NewItem1 = EntryUserEmail.Text; }
                 }
                 else if (TypeOfClicked == 4)
                 {
@@ -153,7 +150,7 @@ namespace Travel.Views.Services
                 }
                 else if (TypeOfClicked == 5)
                 {
-                    UploadImage();
+                    await UploadImage();
                 }
                 // The photo is sent by UploadImage, which runs its own update call and alert, so
                 // the shared update flow below only handles fields 1 to 4.
@@ -173,6 +170,11 @@ namespace Travel.Views.Services
                                 await DisplayAlert("Confirm !", "Your Update Is Done", "OK");
                             }
                             else { await DisplayAlert(new Language(App.LangID).Confirmation, "تم التعديل", new Language(App.LangID).OK); }
+                            // The new value reaches App only once the service has taken it; the
+                            // labels are then refreshed from these App values.
+                            if (TypeOfClicked == 1) App.UserName = EntryUserName.Text;
+                            else if (TypeOfClicked == 2) App.User_phone = EntryUserPhone.Text;
+                            else if (TypeOfClicked == 3) App.UserEmail = EntryUserEmail.Text;
                             // The labels are refreshed from App even for a password change, since
                             // the masked password label has no value to update.
                             UserName.Text = App.UserName; UserPhone.Text = App.User_phone; UserEmail.Text = App.UserEmail;
@@ -208,7 +210,16 @@ namespace Travel.Views.Services
                 }
 
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                Loading.IsRunning = false;
+                await UpdateNotDone();
+            }
+        }
+
+        Task UpdateNotDone()
+        {
+            return App.LangID == 1 ? DisplayAlert("Confirm !", "your Update Not Complate", "OK") : DisplayAlert(new Language(App.LangID).Confirmation, " لم يتم التعديل", new Language(App.LangID).OK);
         }
 
         /// <summary>
@@ -248,20 +259,20 @@ namespace Travel.Views.Services
         }
         /// <summary>
         /// Uploads the chosen photo, then records the returned path through the profile update.
-        /// App.UserImage changes only after both calls succeed. It does nothing when no photo was
-        /// chosen.
+        /// App.UserImage changes only after both calls succeed; a failure of either shows the
+        /// "not complete" alert. It does nothing when no photo was chosen.
         /// </summary>
-        private async void UploadImage()
+        private async Task UploadImage()
         {
             if (_mediaFile != null)
             {
-                MultipartFormDataContent multipartFtomdatacontent = new MultipartFormDataContent();
+                using MultipartFormDataContent multipartFtomdatacontent = new MultipartFormDataContent();
                 // The form field name and the file name are wrapped in literal double quotes in
                 // the multipart headers.
                 multipartFtomdatacontent.Add(new StreamContent(_mediaFile.GetStream()), "\"file\"", "\"" + _mediaFile.Path + "\"");
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 var request = new RestClient.RestClient_API().url + "api/UploadImage/UploadImage";
-                var response = await client.PostAsync(request, multipartFtomdatacontent);
+                using var response = await client.PostAsync(request, multipartFtomdatacontent);
                 string ss = await response.Content.ReadAsStringAsync();
                 ss = ss.Replace("\"", "");
                 // The reply has its quotes stripped and is split on '$'. A first part of "00"
@@ -285,7 +296,9 @@ namespace Travel.Views.Services
                         App.UserImage = ImagePath;
                         await DisplayAlert("Confirm !", "Your Update Is Done", "OK"); SaveUpdate.IsVisible = false;
                     }
+                    else await UpdateNotDone();
                 }
+                else await UpdateNotDone();
             }
         }
     }

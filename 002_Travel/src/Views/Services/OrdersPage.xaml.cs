@@ -19,8 +19,7 @@ namespace Travel.Views.Services
         }
 
         /// <summary>
-        /// Builds one list entry per order. Any failure is swallowed, leaving the page empty with
-        /// no message.
+        /// Builds one list entry per order. Any failure leaves the page empty and tells the user.
         /// </summary>
         private async void GetOrders()
         {
@@ -123,7 +122,7 @@ namespace Travel.Views.Services
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
             }
            
         }
@@ -140,6 +139,9 @@ namespace Travel.Views.Services
             try
             {
                 var order = e.SelectedItem as OrderOutput;
+                // Cleared at once, so the same order can be tapped again.
+                if (order != null)
+                    listView.SelectedItem = null;
 
                 if (order != null)
                 {
@@ -157,8 +159,7 @@ namespace Travel.Views.Services
                     App.PhoneNo = order.DriverName.Split('#')[1];
                     App.DriverFristPostion.Latitude = splitting[3];////Driver Postion lat
                     App.DriverFristPostion.Longitude = splitting[4];//Driver Postion Long
-                    // A status that does not parse throws and is swallowed, so the tap does
-                    // nothing.
+                    // A status that does not parse throws, and the tap only shows the error.
                     App.OrderStatus = int.Parse(splitting[2]);
 
                 
@@ -171,7 +172,7 @@ namespace Travel.Views.Services
                     else
                     {
                         // The order ID must be numeric for Convert.ToInt32; otherwise the
-                        // exception is swallowed and no page opens.
+                        // error is shown and no page opens.
                         RouteCoordinates rote = new RouteCoordinates(customposition, order.TripData, Convert.ToInt32(order.ID), "", order.tripDetails);
                         await Navigation.PushAsync(rote);
                     }
@@ -182,7 +183,7 @@ namespace Travel.Views.Services
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
             }
 
         }

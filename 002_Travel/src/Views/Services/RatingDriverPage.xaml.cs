@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Travel.Model;
 using Travel.RestClient;
 using Travel.ModelView;
@@ -57,8 +58,8 @@ namespace Travel.Views.Services
                 RestClient_API client = new RestClient_API();
                 RatingDriver rate = new RatingDriver();
                 rate.RatingDriverobj = new RatingDriverData();
-                // int.Parse throws on an empty or non-numeric App.UserId; the catch below swallows
-                // that and nothing is sent.
+                // int.Parse throws on an empty or non-numeric App.UserId; the catch below tells the
+                // user, and nothing is sent.
                 rate.RatingDriverobj.userid = int.Parse(App.UserId);
                 rate.RatingDriverobj.driverid = DriverID;
                 // The star rating is read from App.Rating, not from the star controls on this
@@ -69,7 +70,7 @@ namespace Travel.Views.Services
                 int result = await client.RatingDriver(rate);
                 Loading.IsRunning = false;
                 // Only a result of 1 thanks the passenger and leaves the page; any other result
-                // leaves the page open with no message.
+                // tells the user and leaves the page open.
                 if (result == 1)
                 {
                     if (App.LangID == 1)
@@ -88,12 +89,21 @@ namespace Travel.Views.Services
 
                     });
                 }
+                else
+                    await NotSent();
             }
             catch (Exception)
             {
+                Loading.IsRunning = false;
+                await NotSent();
             }
 
 
+        }
+
+        Task NotSent()
+        {
+            return DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
         }
     }
 }

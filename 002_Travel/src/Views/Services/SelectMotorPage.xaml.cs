@@ -137,9 +137,9 @@ namespace Travel.Views.Services
                         
                         paramterValue p1 = ParameterValues[i];
                         App.SelectedService = p1;
-                        // Double.Parse uses the current culture, so the decimal separator in
-                        // KMprice must match the device's culture setting.
-                        kmprice = Double.Parse(p1.KMprice);
+                        // The stored price is read with the invariant culture, whatever the
+                        // device's decimal separator.
+                        kmprice = Double.Parse(p1.KMprice, System.Globalization.CultureInfo.InvariantCulture);
                         startFrom = p1.FromPrice;
                         await Navigation.PushModalAsync(new AutoSearchBookingPage(kmprice, startFrom, p1.value));
 
@@ -153,7 +153,7 @@ namespace Travel.Views.Services
                    
             catch (Exception)
             {
-                
+                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
             }
 
         }
