@@ -93,6 +93,7 @@ namespace Travel.ModelView
         public string lblTotalAmount { get; internal set; }
         public string lblDistanceMusure { get; private set; }
         public string lblAmountMusure { get; private set; }
+        public string TryAgain { get; private set; }
 
         /// <summary>
         /// langId 1 builds English and any other value builds Arabic. Both branches assign the same
@@ -103,6 +104,7 @@ namespace Travel.ModelView
 
             if (langId == 1) {
                 yourRqgustCancelFromDriver = "Your Request Canceled From Driver";
+                TryAgain = "Something went wrong, try again";
                 this.From = "Trip From : ";
                 this.To = "Trip To : ";
                 logout = "logout";
@@ -207,6 +209,7 @@ namespace Travel.ModelView
 
 
                 yourRqgustCancelFromDriver = "تم إلغاء طلبك من السائق";
+                TryAgain = "حدث خطأ ما حاول مرة اخري";
                 this.From = "الرحلة من :   ";
                 this.To = "الرحلة الي :  ";
                 logout = "تسجيل خروج";

@@ -60,7 +60,7 @@ namespace Travel.Views
                 // Any failure closes the overlay, if it is still up, and says so in lblMsg.
                 if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
                     await Navigation.RemovePopupPageAsync(loadingPage);
-                lblMsg.Text = App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري";
+                lblMsg.Text = new ModelView.Language(App.LangID).TryAgain;
             }
         }
     }

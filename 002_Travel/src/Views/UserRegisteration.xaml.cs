@@ -168,7 +168,7 @@ namespace Travel.Views
             catch (Exception ex)
             {
                 await Navigation.RemovePopupPageAsync(popup);
-                await DisplayAlert(new Language(App.LangID).Confirmation, App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", new Language(App.LangID).OK);
+                await DisplayAlert(new Language(App.LangID).Confirmation, new Language(App.LangID).TryAgain, new Language(App.LangID).OK);
             }
         }
 

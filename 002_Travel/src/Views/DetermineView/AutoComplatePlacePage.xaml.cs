@@ -156,11 +156,11 @@ namespace Travel.Views.DetermineView
 
                 }
                 else
-                    await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
+                    await DisplayAlert("Note !", new Language(App.LangID).TryAgain, "OK");
             }
             catch (Exception)
             {
-                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
+                await DisplayAlert("Note !", new Language(App.LangID).TryAgain, "OK");
             }
         }
     }

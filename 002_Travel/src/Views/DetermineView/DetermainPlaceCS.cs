@@ -279,7 +279,7 @@ namespace Travel.Views.DetermineView
 
                 // A failed lookup clears the busy flag and tells the user, who may tap again.
                 load.IsRunning = false;
-                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "Ok");
+                await DisplayAlert("Note !", new Language(App.LangID).TryAgain, "Ok");
             }
         }
     }

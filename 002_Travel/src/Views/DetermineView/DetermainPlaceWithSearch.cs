@@ -449,7 +449,7 @@ namespace Travel.Views.DetermineView
            
                 // After any failure the busy indicator stops and the user is told, and may tap again.
                 load.IsRunning = false;
-                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "Ok");
+                await DisplayAlert("Note !", new Language(App.LangID).TryAgain, "Ok");
             }
 
            

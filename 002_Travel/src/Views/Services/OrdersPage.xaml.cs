@@ -122,7 +122,7 @@ namespace Travel.Views.Services
             }
             catch (Exception ex)
             {
-                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
+                await DisplayAlert("Note !", new Language(App.LangID).TryAgain, "OK");
             }
            
         }
@@ -183,7 +183,7 @@ namespace Travel.Views.Services
             }
             catch (Exception ex)
             {
-                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
+                await DisplayAlert("Note !", new Language(App.LangID).TryAgain, "OK");
             }
 
         }

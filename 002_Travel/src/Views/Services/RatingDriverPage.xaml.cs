@@ -103,7 +103,7 @@ namespace Travel.Views.Services
 
         Task NotSent()
         {
-            return DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
+            return DisplayAlert("Note !", new Language(App.LangID).TryAgain, "OK");
         }
     }
 }

@@ -1208,7 +1208,7 @@ var orderData = result.FirstOrDefault(s => s.ObjectID == App.RequestObjectID);
             }
             catch (Exception)
             {
-                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "Ok");
+                await DisplayAlert("Note !", new Language(App.LangID).TryAgain, "Ok");
             }
 
         }

@@ -153,7 +153,7 @@ namespace Travel.Views.Services
                    
             catch (Exception)
             {
-                await DisplayAlert("Note !", App.LangID == 1 ? "Something went wrong, try again" : "حدث خطأ ما حاول مرة اخري", "OK");
+                await DisplayAlert("Note !", new Language(App.LangID).TryAgain, "OK");
             }
 
         }
