@@ -33,12 +33,6 @@ namespace Travel.Model
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            shown = true;
-            if (stopped)
-            {
-                stopped = false;
-                CallUpDateMap(10);
-            }
             // A stored start place is shown only when its coordinates are set (not both zero).
             if (!string.IsNullOrEmpty(App.FromPlace) && (App.fromLongitude != 0 || App.fromLatitude != 0))
             {
@@ -68,16 +62,13 @@ namespace Travel.Model
             }
         }
 
-        /// <summary>The refresh timer stops once the page is left and starts again when it is shown.</summary>
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-            shown = false;
-        }
-        bool shown, stopped, loading;
+        /// <summary>The refresh timer: it stops once the page is left and starts again when it is shown.</summary>
+        readonly PageTimer refresh;
+        bool loading;
 
         public MainMapPage()
         {
+            refresh = new PageTimer(this);
             // Raised by the place picker after a choice. The destination text is always copied,
             // but the start text is copied only under the same set-coordinates rule used in
             // OnAppearing.
@@ -253,8 +244,8 @@ namespace Travel.Model
                 }
 
                 customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(Convert.ToDouble(App.customPosition.Latitude), Convert.ToDouble(App.customPosition.Longitude)), Distance.FromKilometers(0.5)));
-                // Started once per page instance. It stops once the page is left, and OnAppearing
-                // starts it again.
+                // Started once per page instance. It stops once the page is left, and starts again
+                // when the page is shown.
                 CallUpDateMap(10);
             }
             catch (Exception ex)
@@ -324,12 +315,7 @@ namespace Travel.Model
         /// </summary>
         public void CallUpDateMap(int ExpectedTicks)
         {
-            Device.StartTimer(TimeSpan.FromSeconds(ExpectedTicks), () => {
-                if (!shown)
-                {
-                    stopped = true;
-                    return false;
-                }
+            refresh.Start(ExpectedTicks, () => {
                 if (!string.IsNullOrEmpty(App.FromPlace) && (App.fromLongitude != 0 || App.fromLatitude != 0))
                 {
                     FromPlace.Text = App.FromPlace;
@@ -338,7 +324,6 @@ namespace Travel.Model
                 // replies can't land out of order.
                 if (!loading)
                     GetAllCars();
-                return true;
             });
         }
 

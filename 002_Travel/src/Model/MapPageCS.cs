@@ -22,6 +22,7 @@ namespace Travel.Model
 
         public MapPageCS()
         {
+            refresh = new PageTimer(this);
 
             customMap = new CustomMap
             {
@@ -178,38 +179,17 @@ namespace Travel.Model
             Navigation.PushAsync(new Views.Services.RentPage());
         }
 
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            shown = true;
-            if (stopped)
-            {
-                stopped = false;
-                CallUpDateMap(10);
-            }
-        }
-
-        /// <summary>The refresh timer stops once the page is left and starts again when it is shown.</summary>
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-            shown = false;
-        }
-        bool shown, stopped, loading;
+        /// <summary>The refresh timer: it stops once the page is left and starts again when it is shown.</summary>
+        readonly PageTimer refresh;
+        bool loading;
 
         public void CallUpDateMap(int ExpectedTicks)
         {
-            Device.StartTimer(TimeSpan.FromSeconds(ExpectedTicks), () => {
-                if (!shown)
-                {
-                    stopped = true;
-                    return false;
-                }
+            refresh.Start(ExpectedTicks, () => {
                 // This is not awaited; a tick while the last request still runs is skipped, so
                 // replies can't land out of order.
                 if (!loading)
                     GetAllCars();
-                return true;
             });
         }
 

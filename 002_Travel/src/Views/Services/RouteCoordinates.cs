@@ -115,28 +115,13 @@ namespace Travel.Views.Services
          
 
          // Redraws the pins every 20 seconds while the page is shown; it stops once the page is
-         // left and OnAppearing starts it again.
+         // left and starts again when the page is shown.
+         redraw = new PageTimer(this);
          CallUpdateLocation(20);
 
         }
 
-        bool shown, stopped;
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            shown = true;
-            if (stopped)
-            {
-                stopped = false;
-                CallUpdateLocation(20);
-            }
-        }
-
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-            shown = false;
-        }
+        readonly PageTimer redraw;
 
         /// <summary>
         /// Calls App.PhoneNo when the device can dial. Any exception from the dialer is swallowed,
@@ -793,15 +778,8 @@ namespace Travel.Views.Services
 
         public void CallUpdateLocation(int ExpectedTicks)
         {
-            Device.StartTimer(TimeSpan.FromSeconds(ExpectedTicks), () => {
-                if (!shown)
-                {
-                    stopped = true;
-                    return false;
-                }
+            redraw.Start(ExpectedTicks, () => {
                 UpdateLocation();
-
-                return true; // True = Repeat again, False = Stop the timer
             });
 
 
