@@ -3,7 +3,7 @@
 # (seeded) and the booking and map services stand-in, all on 127.0.0.1; runs the given command
 # with the settings pointing the app at them; stops what it started when the command ends.
 #   bash stubs/run.sh dotnet test Travel.slnx
-#   bash stubs/run.sh dotnet run --project 001_TravelDroid
+#   bash stubs/run.sh dotnet run --project TravelDroid
 # TRAVEL_RUN_DIR (default /tmp/travel-run) keeps the data, the logs and the device folder.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
