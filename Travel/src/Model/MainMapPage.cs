@@ -50,7 +50,7 @@ namespace Travel.Model
                     App.fromLatitude = double.Parse(customPosition.Latitude);
                 }
 
-                var userLocation = await MyGeocoder.GetAddressesForPosition2Async(Convert.ToDouble(customPosition.Latitude), Convert.ToDouble(customPosition.Longitude), App.geoapify_APIKey);
+                var userLocation = await MyGeocoder.GetGeoapifyAddressesForPositionAsync(Convert.ToDouble(customPosition.Latitude), Convert.ToDouble(customPosition.Longitude), App.geoapify_APIKey);
                 // App.FromPlace is checked again because the user may have picked a place while
                 // the two awaits above were pending. A chosen place is never overwritten by the
                 // geocoded one.

@@ -29,10 +29,10 @@ namespace Travel.ModelView
         public async Task<string> GeoCodeAddress(Position pobj_Position)
         {
             
-            var t1 = await new Geocoder().GetAddressesForPositionAsync(pobj_Position);
+            var addresses = await new Geocoder().GetAddressesForPositionAsync(pobj_Position);
             // Only the first address is used. An empty result throws here, because indexing an
             // empty list is out of range.
-            return t1.ToList()[0];
+            return addresses.ToList()[0];
          
         }
         public AppConstraintClass GetAppConstraint(string txt) {
@@ -117,8 +117,7 @@ namespace Travel.ModelView
             }
             // On denial, Unknown or any exception, an empty CustomPosition comes back. Callers
             // tell failure apart by its unset fields.
-            var page = new CustomPosition();
-            return page; 
+            return new CustomPosition();
         }
 
         public UserCar GetUserCar(string txt)
@@ -331,12 +330,12 @@ namespace Travel.ModelView
 
                 // The API distance in meters becomes km, rounded to 2 places. Example: "12345"
                 // gives 12.35.
-                decimal distanceInMeter_decimal = Math.Round(decimal.Parse((string)DirectionResponse["features"][0]["properties"]["distance"]) / (decimal)1000.0, 2);
+                decimal distanceInKm = Math.Round(decimal.Parse((string)DirectionResponse["features"][0]["properties"]["distance"]) / 1000m, 2);
                 var time = DirectionResponse["features"][0]["properties"]["time"];
                     
                 // On success the reply is "1#km#time", with time as the API returns it. Any
                 // failure gives "-1# #", so callers split on '#' in both cases.
-                distance = "1#" + distanceInMeter_decimal.ToString() + "#" + time;
+                distance = "1#" + distanceInKm.ToString() + "#" + time;
                 
             }
             catch (Exception tt)

@@ -20,12 +20,11 @@ namespace Travel.ModelView
         {
             try {
                 var pos = new Xamarin.Forms.Maps.Position(lat, lon);
-                var t1  = await new Xamarin.Forms.Maps.Geocoder().GetAddressesForPositionAsync(pos);
-                var t2 = t1.ToList();
+                var addresses = (await new Xamarin.Forms.Maps.Geocoder().GetAddressesForPositionAsync(pos)).ToList();
                 string add = "";
-                if (t2.Count > 0)
+                if (addresses.Count > 0)
                 {
-                    add = t2[0];
+                    add = addresses[0];
                 }
                 else
                 {
@@ -55,7 +54,7 @@ namespace Travel.ModelView
             return addresses.AsEnumerable(); ;
         }
 
-        public static async Task<IEnumerable<string>> GetAddressesForPosition2Async(double lat, double lon, string key)
+        public static async Task<IEnumerable<string>> GetGeoapifyAddressesForPositionAsync(double lat, double lon, string key)
         {
 
             using var client = new HttpClient();
@@ -106,14 +105,14 @@ namespace Travel.ModelView
     public class Feature
     {
         public string type { get; set; }
-        public Properties1 properties { get; set; }
+        public FeatureProperties properties { get; set; }
         public Geometry geometry { get; set; }
     }
 
-    public class Properties1
+    public class FeatureProperties
     {
         public string mode { get; set; }
-        public Waypoint1[] waypoints { get; set; }
+        public FeatureWaypoint[] waypoints { get; set; }
         /// <summary>
         /// Route distance in meters, which Getdistance divides by 1000.
         /// </summary>
@@ -122,7 +121,7 @@ namespace Travel.ModelView
         public Leg[] legs { get; set; }
     }
 
-    public class Waypoint1
+    public class FeatureWaypoint
     {
         public float[] location { get; set; }
         public int original_index { get; set; }

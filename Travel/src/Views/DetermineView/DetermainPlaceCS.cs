@@ -245,7 +245,7 @@ namespace Travel.Views.DetermineView
                         lat = lat1;
                         longt = long2;
                         var geoCoder = new Geocoder();
-                        var possibleAddresses = await MyGeocoder.GetAddressesForPosition2Async(e.Position.Latitude, e.Position.Longitude, App.geoapify_APIKey);
+                        var possibleAddresses = await MyGeocoder.GetGeoapifyAddressesForPositionAsync(e.Position.Latitude, e.Position.Longitude, App.geoapify_APIKey);
 
                         // When the lookup returns no lines, the address from the previous tap or
                         // search is kept and shown with the new point.

@@ -411,7 +411,7 @@ namespace Travel.Views.DetermineView
                         longt = log;
                         var geocoder = new Geocoder();
 
-                        var addresses = await MyGeocoder.GetAddressesForPosition2Async(e.Position.Latitude, e.Position.Longitude, App.geoapify_APIKey);
+                        var addresses = await MyGeocoder.GetGeoapifyAddressesForPositionAsync(e.Position.Latitude, e.Position.Longitude, App.geoapify_APIKey);
                         // When no address comes back, Address keeps the last value, so the new pin
                         // and the entry show the old name against the new coordinates.
                         if (addresses.Count() > 0)

@@ -37,7 +37,7 @@ namespace Travel.Views.Services
         {
             try
             {
-                var possibleAddresses = await MyGeocoder.GetAddressesForPosition2Async(Convert.ToDouble(App.customPosition.Latitude), Convert.ToDouble(App.customPosition.Longitude), App.geoapify_APIKey);
+                var possibleAddresses = await MyGeocoder.GetGeoapifyAddressesForPositionAsync(Convert.ToDouble(App.customPosition.Latitude), Convert.ToDouble(App.customPosition.Longitude), App.geoapify_APIKey);
                 // When no address comes back, App.FromPlace keeps its earlier value, but the
                 // coordinates are still taken from App.customPosition.
                 if (possibleAddresses.Count() > 0)
